@@ -1,0 +1,82 @@
+using System;
+using System.Xml.Linq;
+
+namespace Zalvito
+{
+    public static class XmlExtensions
+    {
+        /// <summary>
+        /// Returns null only when the attribute is absent; present but non-numeric text throws from
+        /// Convert.
+        /// </summary>
+        public static int? GetAttributeIntValue(this XElement target, string xAttributeName)
+        {
+            XAttribute xAttribute = target.Attribute(xAttributeName);
+            bool flag = xAttribute == null;
+            int? result;
+            if (flag)
+            {
+                result = null;
+            }
+            else
+            {
+                // Convert.ToInt32 also throws on overflow beyond Int32 range.
+                result = new int?(Convert.ToInt32(xAttribute.Value));
+            }
+            return result;
+        }
+
+        public static float? GetAttributeFloatValue(this XElement target, string xAttributeName)
+        {
+            XAttribute xAttribute = target.Attribute(xAttributeName);
+            bool flag = xAttribute == null;
+            float? result;
+            if (flag)
+            {
+                result = null;
+            }
+            else
+            {
+                // Parsing follows the current culture, so "1.5" may fail or misread where comma is
+                // the decimal separator.
+                result = new float?(Convert.ToSingle(xAttribute.Value));
+            }
+            return result;
+        }
+
+        public static DateTime? GetAttributeDateTimeValue(this XElement target, string xAttributeName)
+        {
+            XAttribute xAttribute = target.Attribute(xAttributeName);
+            bool flag = xAttribute == null;
+            DateTime? result;
+            if (flag)
+            {
+                result = null;
+            }
+            else
+            {
+                // Parsed with current culture; unparseable text throws.
+                result = new DateTime?(Convert.ToDateTime(xAttribute.Value));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Distinguishes absent attribute (null) from an empty attribute value.
+        /// </summary>
+        public static string GetAttributeValue(this XElement target, string xAttributeName)
+        {
+            XAttribute xAttribute = target.Attribute(xAttributeName);
+            string result;
+            if (xAttribute == null)
+            {
+                result = null;
+            }
+            else
+            {
+                result = xAttribute.Value;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Controls;
+using Zalvito.WinControls;
+using System.Runtime.CompilerServices;
+
+namespace Zalvito.WinControls
+{
+    /// <summary>
+    /// A cell type whose default style is looked up under its own type key.
+    /// </summary>
+    public class ExtDataGridCell : DataGridCell
+    {
+        static ExtDataGridCell()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtDataGridCell), new FrameworkPropertyMetadata(typeof(ExtDataGridCell)));
+        }
+
+        public ExtDataGridCell()
+        {
+        }
+    }
+}

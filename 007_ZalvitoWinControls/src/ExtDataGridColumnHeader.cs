@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Controls;
+using System.Runtime.CompilerServices;
+
+namespace Zalvito.WinControls
+{
+    /// <summary>
+    /// A column header type with its own default style key, so themes can restyle it separately
+    /// from the base header.
+    /// </summary>
+    public class ExtDataGridColumnHeader : DataGridColumnHeader
+    {
+        static ExtDataGridColumnHeader()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtDataGridColumnHeader), new FrameworkPropertyMetadata(
+                typeof(ExtDataGridColumnHeader)));
+        }
+
+        public ExtDataGridColumnHeader()
+        {
+        }
+
+    }
+}
