@@ -43,7 +43,7 @@ namespace Zalvito
             }
         }
 
-        public static void SaveStringWithSafe(string data, string path, Encoding encode = null)
+        public static void SaveStringWithSafe(this string data, string path, Encoding encode = null)
         {
             lock (l_fileAccess_locker)
             {
@@ -61,7 +61,7 @@ namespace Zalvito
             }
         }
 
-        public static string ReadStringWithSafe(string path, Encoding encode = null)
+        public static string ReadStringWithSafe(this string path, Encoding encode = null)
         {
             lock (l_fileAccess_locker)
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Zalvito.Basic;
 using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Net
@@ -96,7 +95,7 @@ namespace Zalvito.Service.Net
             }
 
             // Drops the final character, the separator appended after the last pair.
-            string sign = EncryptionHelper.EncryptSHA256(sb.ToString().Substring(0, sb.Length - 1));
+            string sign = Cryptography.EncryptSHA256(sb.ToString().Substring(0, sb.Length - 1));
             // The signature is added after hashing, so it is not part of its own input.
             parameters.Add(wDQNBxVGpf4m6iKxMw.YgI0CVypfxADOscSPl.tfgP2ms95L(172), sign);
 

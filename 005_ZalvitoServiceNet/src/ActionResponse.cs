@@ -27,6 +27,12 @@ namespace Zalvito.Service.Net
         /// </summary>
         public int MsgType { get; set; }
         /// <summary>
+        /// 结果对象(供JSON反序列化使用)
+        /// </summary>
+        public ActionResponse()
+        {
+        }
+        /// <summary>
         /// 结果对象
         /// </summary>
         public ActionResponse(string code, string msg, int msgType = 0)

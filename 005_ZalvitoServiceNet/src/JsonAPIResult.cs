@@ -1,4 +1,3 @@
-using Zalvito.Basic;
 using Newtonsoft.Json.Linq;
 
 namespace Zalvito.Service.Net

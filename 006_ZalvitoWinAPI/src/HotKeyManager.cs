@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using Zalvito.Basic;
 
 namespace Zalvito.WinAPI
 {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using static System.Net.NetworkInformation.NetworkInterface;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Zalvito.Basic;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Zalvito.Basic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Zalvito.Tests
+{
+    /// <summary>
+    /// 001 Zalvito: settings, login history, safe files, hashing.
+    /// </summary>
+    public class BaseLibraryTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvito-" + Guid.NewGuid().ToString("N"));
+
+        public BaseLibraryTests()
+        {
+            Directory.CreateDirectory(this.folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(this.folder, true);
+        }
+
+        /// <summary>
+        /// Save is asynchronous: waits until the file holds the expected text.
+        /// </summary>
+        internal static void WaitForFile(string path, string text)
+        {
+            for (int i = 0; i < 100 && !(File.Exists(path) && File.ReadAllText(path).Contains(text)); i++)
+            {
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void SettingManager_ValuesWrittenByOneAreReadByANewOne()
+        {
+            string path = Path.Combine(this.folder, "settings.json");
+            var writer = new SettingManager(path);
+            writer.SetValue("Top", 12.5f, "MainWindow");
+            writer.SetValue("Name", "声音", "MainWindow");
+            WaitForFile(path, "声音");
+
+            var reader = new SettingManager(path);
+            Assert.Equal(12.5f, reader.GetFloatValue("Top", 0f, "MainWindow"));
+            Assert.Equal("声音", reader.GetStringValue("Name", null, "MainWindow"));
+            Assert.Equal(7, reader.GetIntValue("Missing", 7, "MainWindow"));
+        }
+
+        [Fact]
+        public void SettingManager_UnreadableFileStartsEmpty()
+        {
+            string path = Path.Combine(this.folder, "broken.json");
+            File.WriteAllText(path, "{ not json");
+            var settings = new SettingManager(path, false);
+            Assert.Equal("x", settings.GetStringValue("Any", "x"));
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void LoginFormManager_AddsReplacesByAccountDeletesAndSaves()
+        {
+            var settings = new SettingManager(Path.Combine(this.folder, "login.json"), false);
+            var manager = new LoginFormManager(settings);
+            Assert.Empty(manager.UserLoginFormCollection);
+
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "alice", "p1"));
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "bob", "p2"));
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "alice", "p3"));
+            Assert.Equal(new[] { "alice", "bob" }, manager.UserLoginFormCollection.Select(x => x.Account));
+            Assert.Equal("p3", manager.UserLoginFormCollection[0].Password);
+
+            manager.DeleteLoginFormHistory("bob");
+            Assert.Single(manager.UserLoginFormCollection);
+
+            // The history is stored as Base64 of the XML of its entries.
+            string saved = (string)Newtonsoft.Json.Linq.JObject.Parse(settings.ToString()).Properties().Single().Value;
+            var xml = XElement.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(saved)));
+            Assert.Equal("alice", xml.Elements().Single().Attribute("Account").Value);
+        }
+
+        [Fact]
+        public void FileSystem_SafeWriteThenRead()
+        {
+            string path = Path.Combine(this.folder, "data.txt");
+            "第一".SaveStringWithSafe(path);
+            FileSystem.SaveStringWithSafe("第二", path);
+            Assert.Equal("第二", path.ReadStringWithSafe());
+            Assert.False(File.Exists(path + FileSystem.TempSuffi));
+            Assert.Null(Path.Combine(this.folder, "none.txt").ReadStringWithSafe());
+        }
+
+        [Fact]
+        public void FileSystem_ReadRecoversTheHiddenTemporaryFile()
+        {
+            // A write stopped between deleting the file and moving the hidden temporary file in.
+            // (A leading dot is how Mono reports a hidden file; on Windows SetAttributes hides it.)
+            string path = Path.Combine(this.folder, ".data.txt");
+            File.WriteAllText(path + FileSystem.TempSuffi, "保存中");
+            File.SetAttributes(path + FileSystem.TempSuffi, FileAttributes.Hidden);
+
+            Assert.Equal("保存中", path.ReadStringWithSafe());
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
+        public void Cryptography_EncryptSHA256()
+        {
+            Assert.Equal("ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad", Cryptography.EncryptSHA256("abc").ToLower());
+        }
+    }
+}

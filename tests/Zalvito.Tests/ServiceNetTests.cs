@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using Xunit;
+using Zalvito.Service.Net;
+
+namespace Zalvito.Tests
+{
+    /// <summary>
+    /// 005 Zalvito.Service.Net against an HttpListener on 127.0.0.1 that answers each request
+    /// with the reply the test gives and keeps what it was sent.
+    /// </summary>
+    public class ServiceNetTests : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private string reply = "{}";
+        private string sentBody;
+        private string sentQuery;
+        private string sentMethod;
+
+        public ServiceNetTests()
+        {
+            this.Url = "http://127.0.0.1:" + FreePort() + "/api/";
+            this.listener.Prefixes.Add(this.Url);
+            this.listener.Start();
+            new Thread(this.Serve) { IsBackground = true }.Start();
+        }
+
+        public string Url { get; private set; }
+
+        internal static int FreePort()
+        {
+            var tcp = new TcpListener(IPAddress.Loopback, 0);
+            tcp.Start();
+            int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+            tcp.Stop();
+            return port;
+        }
+
+        private void Serve()
+        {
+            while (this.listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = this.listener.GetContext(); } catch { return; }
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                {
+                    this.sentBody = reader.ReadToEnd();
+                }
+                this.sentQuery = context.Request.Url.Query;
+                this.sentMethod = context.Request.HttpMethod;
+                byte[] bytes = Encoding.UTF8.GetBytes(this.reply);
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.listener.Close();
+        }
+
+        [Fact]
+        public void JsonAPIRequest_SignsTheCompactParamsAndReadsTheReply()
+        {
+            this.reply = new JsonResponse(ResponseCode.Suc, "", ResponseMsgType.NormalTip, new JsonData(new JObject { ["UID"] = 7 })).ToJson().ToString();
+            var result = JsonAPIRequest.ExecuteRequest(new JObject { ["cmd"] = "Info/MainMedia" }, this.Url, "secret");
+
+            Assert.Equal(ResponseCode.Suc, result.Code);
+            Assert.Equal(7, ((JToken)result.Data)["UID"].Value<int>());
+            var body = JObject.Parse(this.sentBody);
+            var sentParams = (JObject)body["Params"];
+            Assert.Equal("Info/MainMedia", (string)sentParams["cmd"]);
+            Assert.NotNull(sentParams["Timestamp"]);
+            Assert.Equal(Zalvito.Cryptography.EncryptSHA256(sentParams.ToString(Newtonsoft.Json.Formatting.None) + "secret"), (string)body["Sign"]);
+        }
+
+        [Fact]
+        public void JsonAPIRequest_WithoutSecretSendsNoSign()
+        {
+            this.reply = new JsonResponse(ResponseCode.Fail, "no").ToJson().ToString();
+            var result = JsonAPIRequest.ExecuteRequest(new JObject { ["a"] = "1" }, this.Url, null);
+            Assert.Equal("no", result.Msg);
+            Assert.Null(JObject.Parse(this.sentBody)["Sign"]);
+        }
+
+        [Fact]
+        public void JsonAPIRequest_AsyncGivesTheErrorForAClosedPort()
+        {
+            ExecuteRequestCompletedResult completed = null;
+            var done = new ManualResetEvent(false);
+            JsonAPIRequest.ExecuteRequestAsync(new JObject(), "http://127.0.0.1:" + FreePort() + "/", "s", r => { completed = r; done.Set(); });
+            Assert.True(done.WaitOne(20000));
+            Assert.NotNull(completed.Error);
+            Assert.Null(completed.Result);
+        }
+
+        [Fact]
+        public void GetServiceResourceUrl_PutsTheParamsAndTheirSignInTheQuery()
+        {
+            var data = new JObject { ["req"] = "VCode", ["Timestamp"] = "100" };
+            Uri url = JsonAPIRequest.GetServiceResourceUrl(data, this.Url, "k");
+            Assert.Equal("?req=VCode&Timestamp=100&Sign=" + Zalvito.Cryptography.EncryptSHA256(data.ToString(Newtonsoft.Json.Formatting.None) + "k"), url.Query);
+        }
+
+        [Fact]
+        public void JsonResponse_RoundTripsThroughJsonAPIResult()
+        {
+            var response = new JsonResponse(ResponseCode.NeedLogin, "请登录", ResponseMsgType.BuyTip);
+            var result = new JsonAPIResult(response.ToJson());
+            Assert.Equal(ResponseCode.NeedLogin, result.Code);
+            Assert.Equal("请登录", result.Msg);
+            Assert.Equal(ResponseMsgType.BuyTip, result.MsgType);
+            Assert.Null(result.Data);
+        }
+
+        [Fact]
+        public void APISoaData_SignsOnceAndHidesTheSecret()
+        {
+            var soa = new APISoaData(new SoaServiceConfig("app", this.Url, " se cret "));
+            soa.AddParam("b", 2);
+            soa.AddParam("a", null);
+            Assert.Throws<Exception>(() => soa.GetParams());
+
+            soa.MakeSign();
+            Assert.True(soa.IsSign);
+            Assert.False(soa.IsSet("a"));
+            var sent = soa.GetParams();
+            Assert.DoesNotContain("secret", sent.Values);
+            Assert.Contains("app", sent.Values);
+            Assert.Throws<ArgumentException>(() => soa.MakeSign());
+        }
+
+        [Fact]
+        public void RestfulRequest_ReadsTheResultData()
+        {
+            this.reply = "{\"Success\":true,\"Result\":{\"Code\":200,\"Msg\":\"\",\"Data\":{\"Code\":5,\"Msg\":\"内\"}}}";
+            var request = new RestfulRequest(this.Url);
+            var data = request.ExecuteRequest<ResponseResult<string>>("items", Method.GET, new Dictionary<string, object> { ["page"] = 2 });
+            Assert.Equal("内", data.Msg);
+            Assert.Equal("GET", this.sentMethod);
+            Assert.Equal("?page=2", this.sentQuery);
+
+            this.reply = "{\"Success\":true,\"Result\":{\"Code\":500,\"Msg\":\"坏\"}}";
+            Assert.Equal("坏", Assert.Throws<Exception>(() => request.ExecuteRequest<ResponseResult<string>>("items", Method.POST, new Dictionary<string, object> { ["page"] = 2 })).Message);
+            Assert.Equal(2, (int)JObject.Parse(this.sentBody)["page"]);
+
+            this.reply = "{\"Success\":false,\"Error\":\"拒\"}";
+            Assert.Equal("拒", Assert.Throws<Exception>(() => request.ExecuteRequest<ResponseResult<string>>("items", Method.GET, new Dictionary<string, object>())).Message);
+        }
+
+        [Fact]
+        public void ConfigHelper_MissingKeyThrows()
+        {
+            Assert.Throws<Exception>(() => ConfigHelper.GetIntValues("NoSuchKey"));
+        }
+    }
+}
