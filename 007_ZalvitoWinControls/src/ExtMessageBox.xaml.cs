@@ -80,12 +80,20 @@ namespace Zalvito.WinControls
                     this.button3.Visibility = Visibility.Visible;
                     this.button1.Focus();
                     break;
+                case ExtMesButtons.RetryCancel:
+                    this.button1.Content = "重试";
+                    this.button1.Visibility = Visibility.Visible;
+
+                    this.button3.Content = "取消";
+                    this.button3.Visibility = Visibility.Visible;
+                    this.button1.Focus();
+                    break;
                 case ExtMesButtons.AbortRetryIgnore:
                     this.button1.Content = "中止";
                     this.button1.Visibility = Visibility.Visible;
                     this.button2.Content = "重试";
                     this.button2.Visibility = Visibility.Visible;
-                    this.button3.Content = "退出";
+                    this.button3.Content = "忽略";
                     this.button3.Visibility = Visibility.Visible;
                     this.button1.Focus();
                     break;
@@ -105,19 +113,19 @@ namespace Zalvito.WinControls
             switch (mestype)
             {
                 case ExtMesType.None:
-                    image.UriSource = new Uri("/WinControls;component/MessageIcon/information.ico", UriKind.RelativeOrAbsolute);
+                    image.UriSource = new Uri("/Zalvito.WinControls;component/MessageIcon/information.ico", UriKind.RelativeOrAbsolute);
                     break;
                 case ExtMesType.Ok:
-                    image.UriSource = new Uri("/WinControls;component/MessageIcon/Ok.ico", UriKind.RelativeOrAbsolute);
+                    image.UriSource = new Uri("/Zalvito.WinControls;component/MessageIcon/Ok.ico", UriKind.RelativeOrAbsolute);
                     break;
                 case ExtMesType.Warn:
-                    image.UriSource = new Uri("/WinControls;component/MessageIcon/Warn.ico", UriKind.RelativeOrAbsolute);
+                    image.UriSource = new Uri("/Zalvito.WinControls;component/MessageIcon/Warn.ico", UriKind.RelativeOrAbsolute);
                     break;
                 case ExtMesType.Error:
-                    image.UriSource = new Uri("/WinControls;component/MessageIcon/Error.ico", UriKind.RelativeOrAbsolute);
+                    image.UriSource = new Uri("/Zalvito.WinControls;component/MessageIcon/Error.ico", UriKind.RelativeOrAbsolute);
                     break;
                 case ExtMesType.Question:
-                    image.UriSource = new Uri("/WinControls;component/MessageIcon/Question.ico", UriKind.RelativeOrAbsolute);
+                    image.UriSource = new Uri("/Zalvito.WinControls;component/MessageIcon/Question.ico", UriKind.RelativeOrAbsolute);
                     break;
             }
             image.EndInit();
@@ -164,7 +172,7 @@ namespace Zalvito.WinControls
             {
                 _mesBoxResult = ExtMesResult.Retry;
             }
-            else if (button.Content.ToString() == "退出")
+            else if (button.Content.ToString() == "忽略")
             {
                 _mesBoxResult = ExtMesResult.Ignore;
             }

@@ -11,7 +11,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Zalvito.WinControls.Primitives;
-using Microsoft.Windows.Shell;
+using System.Windows.Shell;
 
 namespace Zalvito.WinControls
 {

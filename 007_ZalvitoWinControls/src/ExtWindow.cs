@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Microsoft.Windows.Shell;
+using System.Windows.Shell;
 using System.Windows.Input;
 
 namespace Zalvito.WinControls
@@ -15,7 +15,7 @@ namespace Zalvito.WinControls
         /// The default is read once, when the type is initialised, and is not changed anywhere in
         /// this class.
         /// </summary>
-        internal static readonly DependencyPropertyKey IsGlassEnabledPropertyKey = DependencyProperty.RegisterReadOnly("IsGlassEnabled", typeof(bool), typeof(ExtWindow), new PropertyMetadata(SystemParameters2.Current.IsGlassEnabled));
+        internal static readonly DependencyPropertyKey IsGlassEnabledPropertyKey = DependencyProperty.RegisterReadOnly("IsGlassEnabled", typeof(bool), typeof(ExtWindow), new PropertyMetadata(SystemParameters.IsGlassEnabled));
         public static readonly DependencyProperty IsGlassEnabledProperty;
         /// <summary>
         /// The default equals the default WindowBorderThickness plus one unit per side, e.g. 8+1 on
@@ -30,8 +30,8 @@ namespace Zalvito.WinControls
         public static readonly DependencyProperty IsTitleVisibleProperty = DependencyProperty.Register("IsTitleVisible", typeof(bool), typeof(ExtWindow), new UIPropertyMetadata(true)); 
         public static readonly DependencyProperty TitleBrushProperty = DependencyProperty.Register("TitleBrush", typeof(System.Windows.Media.Brush), typeof(ExtWindow), new PropertyMetadata(System.Windows.Media.Brushes.Black));
         public static readonly DependencyProperty StateButtonVisibilityProperty = DependencyProperty.Register("StateButtonVisibility", typeof(Visibility), typeof(ExtWindow), new PropertyMetadata(Visibility.Visible));
-        public static readonly DependencyProperty WindowOutBorderBrushProperty = DependencyProperty.Register("WindowOutBorderBrush", typeof(System.Windows.Media.Brush), typeof(ExtWindow), new PropertyMetadata(new System.Windows.Media.SolidColorBrush(StyleService.GetColor(@"Chrome_WindowOuterBorder_Color"))));
-        public static readonly DependencyProperty WindowBorderBrushProperty = DependencyProperty.Register("WindowBorderBrush", typeof(System.Windows.Media.Brush), typeof(ExtWindow), new PropertyMetadata(new System.Windows.Media.SolidColorBrush(StyleService.GetColor(@"Chrome_WindowBorder_Color"))));
+        public static readonly DependencyProperty WindowOutBorderBrushProperty = DependencyProperty.Register("WindowOutBorderBrush", typeof(System.Windows.Media.Brush), typeof(ExtWindow), new PropertyMetadata(new System.Windows.Media.SolidColorBrush(StyleService.GetColor(global::WinControls.Properties.Resources.Chrome_WindowOuterBorder_Color))));
+        public static readonly DependencyProperty WindowBorderBrushProperty = DependencyProperty.Register("WindowBorderBrush", typeof(System.Windows.Media.Brush), typeof(ExtWindow), new PropertyMetadata(new System.Windows.Media.SolidColorBrush(StyleService.GetColor(global::WinControls.Properties.Resources.Chrome_WindowBorder_Color))));
         public static readonly DependencyProperty WindowBorderThicknessProperty = DependencyProperty.Register("WindowBorderThickness", typeof(Thickness), typeof(ExtWindow), new PropertyMetadata(new Thickness(8, 28, 8, 8)));
 
         public static readonly DependencyProperty RightTopContentProperty = DependencyProperty.Register("RightTopContent", typeof(object), typeof(ExtWindow), new PropertyMetadata(null));
@@ -190,18 +190,18 @@ namespace Zalvito.WinControls
 
                 if (this.WindowState != System.Windows.WindowState.Maximized)
                 {
-                    double top = settingManager.GetFloatValue("Top");
+                    double top = settingManager.GetFloatValue("Top", 0f);
                     // Zero is read as "not stored", so a saved position or size of exactly 0 is
                     // ignored.
                     if (top != 0d) this.Top = top;
 
-                    double left = settingManager.GetFloatValue("Left");
+                    double left = settingManager.GetFloatValue("Left", 0f);
                     if (left != 0d) this.Left = left;
 
-                    double w = settingManager.GetFloatValue("Width");
+                    double w = settingManager.GetFloatValue("Width", 0f);
                     if (w != 0d) this.Width = w;
 
-                    double h = settingManager.GetFloatValue("Height");
+                    double h = settingManager.GetFloatValue("Height", 0f);
                     if (h != 0d) this.Height = h;
                 }
             }
