@@ -342,8 +342,8 @@ namespace Zalvito.Service.Alrazo.App
                         ExtMessageBox.Show(
                             msg,
                             "提示",
-                            ExtMesType.Info,
-                            ExtMesButtons.OK);
+                            ExtMesType.None,
+                            ExtMesButtons.Ok);
                     }));
             }
         }

@@ -11,7 +11,6 @@ using System.IO;
 using System.Windows.Media.Animation;
 using Zalvito;
 using Zalvito.WinControls;
-using Zalvito.WinControls.Taskbar;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.Service.Alrazo.App.ModelViews;
 using Newtonsoft.Json.Linq;
@@ -207,7 +206,7 @@ namespace Zalvito.Service.Alrazo.App
 
         private void Button_Clear_Click(object sender, RoutedEventArgs e)
         {
-            if (ExtMessageBox.Show("Q:确认清空所有本地媒体库记录吗？", "媒体库", ExtMesType.Question, ExtMesButtons.ButtonAB) == ExtMesResult.ButtonB)
+            if (ExtMessageBox.Show("Q:确认清空所有本地媒体库记录吗？", "媒体库", ExtMesType.Question, ExtMesButtons.YesNo) == ExtMesResult.Yes)
             {
                 _bendiMediaList.Clear();
                 SaveBenDiMediaCollection();

@@ -92,7 +92,7 @@ namespace Zalvito.Service.Alrazo.App
             // it, so a probe registration never collides with an existing favourite's id.
             // Convert.ToInt32 assumes the nine-character code parses as an int.
             int id = Convert.ToInt32(Cryptography.GetRandomNumCode(9));
-            while (WELVONOApp.CurrentWELVONOApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.MediaHotKey.ID == id) != null)
+            while (ZBMYApp.CurrentZBMYApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.MediaHotKey.ID == id) != null)
             {// 确保id不重复
                 id = Convert.ToInt32(Cryptography.GetRandomNumCode(9));
             }
@@ -107,7 +107,7 @@ namespace Zalvito.Service.Alrazo.App
             // A combination counts as taken only when another favourite holds it; the favourite
             // being edited may keep its own shortcut. Comparison is by the combination's text, not
             // by id.
-            var media = WELVONOApp.CurrentWELVONOApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.MediaHotKey.ToString() == hk.ToString() && !x.IsSameMedia( this.Media));
+            var media = ZBMYApp.CurrentZBMYApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.MediaHotKey.ToString() == hk.ToString() && !x.IsSameMedia( this.Media));
             if (media != null)
             {
                 TextBlock_HotKeyTest.Text = "这个快捷键已经被添加为“" + media.Title + "”的快捷键";
@@ -181,7 +181,7 @@ namespace Zalvito.Service.Alrazo.App
                 {
                     TextEditor_Title.Focus();
                 }));
-            }));
+            }), null);
         }
 
         private void rbt_HotKey_Checked(object sender, RoutedEventArgs e)
@@ -192,7 +192,7 @@ namespace Zalvito.Service.Alrazo.App
                 {
                     wftextbox_test.Focus();
                 }));
-            }));
+            }), null);
         }
 
         private void TextEditor_Title_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
@@ -243,7 +243,7 @@ namespace Zalvito.Service.Alrazo.App
                 {
                     wftextbox_test.Focus();
                 }));
-            }));
+            }), null);
         }
 
 
@@ -269,7 +269,7 @@ namespace Zalvito.Service.Alrazo.App
             }
             // Titles are compared after trimming the entered text, and the favourite being edited
             // is excluded so its own title can be kept.
-            if (WELVONOApp.CurrentWELVONOApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.Title == TextEditor_Title.Text.Trim() && !x.IsSameMedia(this.Media)) != null)
+            if (ZBMYApp.CurrentZBMYApp.MediaPlayer.FavoriteMediaCollection.FirstOrDefault(x => x.Title == TextEditor_Title.Text.Trim() && !x.IsSameMedia(this.Media)) != null)
             {
                 rbt_Title.IsChecked = true;
                 MessageToolTip.Show("您收藏列表中已经有这个标题的音视频了", 2000, TextEditor_Title, PlacementMode.Bottom);

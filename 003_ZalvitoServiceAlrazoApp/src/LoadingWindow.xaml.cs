@@ -179,7 +179,7 @@ namespace Zalvito.Service.Alrazo.App
                     }
                     else
                     {
-                        ExtMessageBox.Show("遇到一些问题，请稍后再试。", "发生错误", ExtMesType.Error, ExtMesButtons.None);
+                        ExtMessageBox.Show("遇到一些问题，请稍后再试。", "发生错误", ExtMesType.Error, ExtMesButtons.Ok);
                         Application.Current.Shutdown();
                     }
                 }

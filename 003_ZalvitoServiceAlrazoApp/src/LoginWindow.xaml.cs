@@ -354,7 +354,7 @@ namespace Zalvito.Service.Alrazo.App
         {
             if (e.OriginalSource == this.Button_ResetSetting)
             {
-                if (ExtMessageBox.Show("重置设置为默认状态，将清除登录状态。删除本地数据库、日志、应用程序设置和登录状态，确定要继续重置设置吗？", "提示", ExtMesType.YESNO) != ExtMesResult.YES)
+                if (ExtMessageBox.Show("重置设置为默认状态，将清除登录状态。删除本地数据库、日志、应用程序设置和登录状态，确定要继续重置设置吗？", "提示", ExtMesType.Question, ExtMesButtons.YesNo) != ExtMesResult.Yes)
                 {
                     return;
                 }

@@ -73,7 +73,7 @@ namespace Zalvito.Service.Alrazo.App
                 _dataToUI = false;
             }
         }
-        LoadState _mediaLoadState = LoadState.None;
+        LoadState _mediaLoadState = LoadState.Unload;
         public LoadState MediaLoaded
         {
             get { return _mediaLoadState; }
@@ -87,10 +87,10 @@ namespace Zalvito.Service.Alrazo.App
 
                 _mediaLoadState = value;
 
-                Slider_MediaPosition.Visibility = value == LoadState.Success ? Visibility.Visible : Visibility.Collapsed;
-                Slider_MediaBuffer.Visibility = value == LoadState.Success ? Visibility.Collapsed : Visibility.Visible;
-                Slider_MediaBuffer.Value = value == LoadState.Success ? 100 : 0;
-                if (value != LoadState.Failed)
+                Slider_MediaPosition.Visibility = value == LoadState.Loaded ? Visibility.Visible : Visibility.Collapsed;
+                Slider_MediaBuffer.Visibility = value == LoadState.Loaded ? Visibility.Collapsed : Visibility.Visible;
+                Slider_MediaBuffer.Value = value == LoadState.Loaded ? 100 : 0;
+                if (value != LoadState.Error)
                 {
                     TextBlock_Loading.Text = "";
                 }
@@ -238,12 +238,12 @@ namespace Zalvito.Service.Alrazo.App
             // unload and reload it.
             if (CurrentMedia != null && CurrentMedia.IsSameMedia(media))
             {
-                if (MediaLoaded == LoadState.Success)
+                if (MediaLoaded == LoadState.Loaded)
                 {
                     MediaCurrentTime = TimeSpan.Zero;
                     MediaPlay();
                 }
-                if (MediaLoaded != LoadState.Failed)
+                if (MediaLoaded != LoadState.Error)
                 {
                     return;
                 }
@@ -252,7 +252,7 @@ namespace Zalvito.Service.Alrazo.App
             // set and the state changed to Waitting.
             UnloadMedia();
             CurrentMedia = media;
-            MediaLoaded = LoadState.Waitting;
+            MediaLoaded = LoadState.Loading;
             LoadMedia(media);
         }
         void LoadMedia(MediaInfo media)
@@ -268,7 +268,7 @@ namespace Zalvito.Service.Alrazo.App
             {
                 if (!File.Exists(media.FilePath))
                 {
-                    MediaLoaded = LoadState.Failed;
+                    MediaLoaded = LoadState.Error;
                     TextBlock_Loading.Text = @"文件不存在";
 
                     MessageToolTip.Show(@"文件不存在");
@@ -326,7 +326,7 @@ namespace Zalvito.Service.Alrazo.App
             }
             if (!loadSuccess)
             {
-                MediaLoaded = LoadState.Failed;
+                MediaLoaded = LoadState.Error;
                 TextBlock_Loading.Text = @"解码错误";
 
                 MessageToolTip.Show(@"解码错误");
@@ -342,7 +342,7 @@ namespace Zalvito.Service.Alrazo.App
             _mediaTimer.Tick += _mediaTimer_Tick;
             _mediaTimer.Start();
 
-            MediaLoaded = LoadState.Success;
+            MediaLoaded = LoadState.Loaded;
             MediaPlay();
         }
         void BufferServiceMedia(MediaInfo media, string chchePath)
@@ -452,7 +452,7 @@ namespace Zalvito.Service.Alrazo.App
                 {
                     Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        MediaLoaded = LoadState.Failed;
+                        MediaLoaded = LoadState.Error;
                         TextBlock_Loading.Text = @"下载失败";
 
                         DevTools.WriteNote(@"下载失败:" + ex.Message, NoteApp.Alrazo);
@@ -542,7 +542,7 @@ namespace Zalvito.Service.Alrazo.App
                 _waveStream = null;
             }
 
-            MediaLoaded = LoadState.None;
+            MediaLoaded = LoadState.Unload;
         }
         void MediaPlay()
         {
@@ -554,7 +554,7 @@ namespace Zalvito.Service.Alrazo.App
             }
 
             // Play, pause and stop do nothing unless the clip has finished loading.
-            if (MediaLoaded != LoadState.Success)
+            if (MediaLoaded != LoadState.Loaded)
             {
                 return;
             }
@@ -565,7 +565,7 @@ namespace Zalvito.Service.Alrazo.App
         }
         void MediaPause()
         {
-            if (MediaLoaded != LoadState.Success)
+            if (MediaLoaded != LoadState.Loaded)
             {
                 return;
             }
@@ -576,7 +576,7 @@ namespace Zalvito.Service.Alrazo.App
         }
         private void MediaStop()
         {
-            if (MediaLoaded != LoadState.Success)
+            if (MediaLoaded != LoadState.Loaded)
             {
                 return;
             }
@@ -595,7 +595,7 @@ namespace Zalvito.Service.Alrazo.App
                 return;
             }
 
-            if (MediaLoaded != LoadState.Success)
+            if (MediaLoaded != LoadState.Loaded)
             {
                 // The toggle is set back so it cannot show "playing" for a clip that has not
                 // loaded or that this account may not play.
@@ -607,7 +607,7 @@ namespace Zalvito.Service.Alrazo.App
         }
         void ToggleButton_Play_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (MediaLoaded != LoadState.Success)
+            if (MediaLoaded != LoadState.Loaded)
             {
                 return;
             }
@@ -967,18 +967,18 @@ namespace Zalvito.Service.Alrazo.App
                 var session = ClientApp.Current.AppSession;
                 if (!session.AuthType.HasValue)
                 {
-                    ExtMessageBox.Show("当前账户没有任何服务项目。", "授权信息", ExtMesType.Information, ExtMesButtons.Ok);
+                    ExtMessageBox.Show("当前账户没有任何服务项目。", "授权信息", ExtMesType.None, ExtMesButtons.Ok);
                 }
                 else
                 {
                     if (!session.AuthExpiration.HasValue)
                     {
-                        ExtMessageBox.Show("您已购买" + session.AuthTypeName + "，有效期：无限制。", "授权信息", ExtMesType.Information, ExtMesButtons.Ok);
+                        ExtMessageBox.Show("您已购买" + session.AuthTypeName + "，有效期：无限制。", "授权信息", ExtMesType.None, ExtMesButtons.Ok);
                     }
                     else
                     {
                         ExtMessageBox.Show("您已购买" + session.AuthTypeName + "，有效期截止："
-                        + session.AuthExpiration.Value.ToString("yyyy年MM月dd日 HH时"), "授权信息", ExtMesType.Information, ExtMesButtons.Ok);
+                        + session.AuthExpiration.Value.ToString("yyyy年MM月dd日 HH时"), "授权信息", ExtMesType.None, ExtMesButtons.Ok);
                     }
                 }
             }
@@ -999,12 +999,12 @@ namespace Zalvito.Service.Alrazo.App
                 if (e.OriginalSource == Button_ResetSetting)
                 {
                     if (ExtMessageBox.Show("您将清除本机所有与账户关联的設定，仅保留升级时所需的数据，建议您在进行操作之前预先保存重要件。\r\n\r\n"
-                        + "单击“确定”继续，单击“取消”退出。", "重置設定", ExtMesType.Warning, ExtMesButtons.OkCancel) == ExtMesResult.Ok)
+                        + "单击“确定”继续，单击“取消”退出。", "重置設定", ExtMesType.Warn, ExtMesButtons.OkCancel) == ExtMesResult.Ok)
                     {
                         // Deletes the whole user settings folder, including MediaFavorite.cfg, and
                         // then logs the user out.
                         Directory.Delete(ClientApp.Current.AppSession.UserSettingDirectoryPath, true);
-                        ExtMessageBox.Show("重置設定操作已完成。", "授权信息", ExtMesType.Information, ExtMesButtons.Ok);
+                        ExtMessageBox.Show("重置設定操作已完成。", "授权信息", ExtMesType.None, ExtMesButtons.Ok);
                         ClientApp.Current.LogoutSession();
                     }
                 }
@@ -1181,7 +1181,7 @@ namespace Zalvito.Service.Alrazo.App
 
                     foreach (var item2 in item["MediaList"])
                     {
-                        var media = new MediaInfo(item2.GetValue("SoundName"), item2.GetValue("FilePath"));
+                        var media = new MediaInfo(item2.GetValue("SoundName"), item2.GetValue("FileName"), item2.GetValue("FilePath"));
                         var view = new MediaItemView();
                         view.Media = media;
                         Panel_HotMediaList.Children.Add(view);

@@ -146,7 +146,7 @@ namespace Zalvito.Service.Alrazo.App
 			// leave the indicator spinning.
 			this.ChangedBusyState(false);
 
-			if (result == null || result.Code != ApiResultCode.Success)
+			if (result == null || result.Code != ResponseCode.Suc)
 			{
 				return;
 			}

@@ -97,7 +97,7 @@ namespace Zalvito.Service.Alrazo.App
 		void OnRequestCompletedHandle(JsonAPIResult result)
 		{
 			// On failure or a null result the dialog stays open so the user can correct and retry.
-			if (result == null || result.Code != ApiResultCode.Success)
+			if (result == null || result.Code != ResponseCode.Suc)
 			{
 				return;
 			}

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Zalvito;
+using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Alrazo.App
 {
@@ -184,7 +185,7 @@ namespace Zalvito.Service.Alrazo.App
 
             ClientApp.Current.RequestServiceAsync(jobj, null, (result) =>
             {
-                if (result == null || result.Code != ExecBoolHandler.Succeed)
+                if (result == null || result.Code != ResponseCode.Suc)
                     return;
 
                 JToken userInfo = result.Data as JToken;
@@ -262,7 +263,7 @@ namespace Zalvito.Service.Alrazo.App
 
             ClientApp.Current.RequestServiceAsync(jobj, null, (result) =>
             {
-                if (result == null || result.Code != ExecBoolHandler.Succeed)
+                if (result == null || result.Code != ResponseCode.Suc)
                 {
                     ResetImgVCode();
                     return;
@@ -313,7 +314,7 @@ namespace Zalvito.Service.Alrazo.App
             jobj["methname"] = "phoneregsms";
             ClientApp.Current.RequestServiceAsync(jobj, null, (result) =>
             {
-                if (result == null || result.Code != ExecBoolHandler.Succeed)
+                if (result == null || result.Code != ResponseCode.Suc)
                 {
                     Button_SendSMSCode.IsEnabled = true;
                     return;
@@ -326,7 +327,7 @@ namespace Zalvito.Service.Alrazo.App
                 jobj2["smscode"] = idcode;
                 ClientApp.Current.RequestServiceAsync(jobj2, null, (result2) =>
                 {
-                    if (result2 == null || result2.Code != ExecBoolHandler.Succeed)
+                    if (result2 == null || result2.Code != ResponseCode.Suc)
                     {
                         Button_SendSMSCode.IsEnabled = true;
                         return;

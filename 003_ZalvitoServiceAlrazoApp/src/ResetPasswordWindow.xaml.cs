@@ -264,7 +264,7 @@ namespace Zalvito.Service.Alrazo.App
             // must be checked against the image currently shown.
             _codeID = System.Guid.NewGuid().ToString();
             req["vCodeID"] = (_codeID);
-            ImageVCode.Source = new BitmapImage(ClientApp.Current.GetServiceResourceUrl(req));
+            ImageVCode.Source = new BitmapImage(ClientApp.Current.GetServiceResourceUrl(req, null));
         }
         void ImageVCode_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {

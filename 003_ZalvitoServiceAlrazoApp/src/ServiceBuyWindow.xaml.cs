@@ -244,7 +244,7 @@ namespace Zalvito.Service.Alrazo.App
 				var ret = JsonConvert.DeserializeObject<PayOrderState>(data.ToString());
 				// Any other state leaves the window open, so the user can press the confirm button
 				// again after paying.
-				if (ret == PayOrderState.HasPay)
+				if (ret == PayOrderState.Success)
 				{
 					// Setting DialogResult closes the modal window before the session restarts.
 					this.DialogResult = true;

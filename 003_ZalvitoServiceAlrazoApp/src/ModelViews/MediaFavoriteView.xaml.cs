@@ -6,9 +6,6 @@ using System.Windows.Media;
 
 using Zalvito;
 using Zalvito.Service.Alrazo.App.Models;
-using Zalvito.Service.Alrazo.App.Forms;
-using Zalvito.Service.Alrazo.App.Public;
-using Zalvito.Service.Alrazo.App.ModelViews.Preview;
 
 namespace Zalvito.Service.Alrazo.App.ModelViews
 {
