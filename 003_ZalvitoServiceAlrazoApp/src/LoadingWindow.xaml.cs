@@ -410,7 +410,7 @@ namespace Zalvito.Service.Alrazo.App
                 else
                 {
                     // 判断是否存在当前登录账号的客户端进程
-                    if (SystemHelper.ExistsCurrentApplicatonProcess(ClientApp.Current.AppInfo.AppName + "_" + currentLoginForm.Account))
+                    if (SystemHelper.ExistsCurrentApplicatonProcess(ClientApp.Current.AppInfo.AppName + " - " + currentLoginForm.Account))
                     {
                         LoginWindow loginWindow = new LoginWindow();
                         loginWindow.Show();

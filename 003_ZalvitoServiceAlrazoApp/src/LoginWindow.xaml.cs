@@ -195,7 +195,7 @@ namespace Zalvito.Service.Alrazo.App
             var account = this.NameField.Text.Trim();
             // The process name joins the app name and the trimmed account, so the check covers one
             // account per machine; a different account can still sign in alongside.
-            if (Zalvito.WinAPI.SystemHelper.ExistsCurrentApplicatonProcess(ClientApp.Current.AppInfo.AppName + "-" + account))
+            if (Zalvito.WinAPI.SystemHelper.ExistsCurrentApplicatonProcess(ClientApp.Current.AppInfo.AppName + " - " + account))
             {
                 MessageToolTip.Show(account + "当前账号已经登录!", 2000, null, System.Windows.Controls.Primitives.PlacementMode.Center);
                 return false;

@@ -505,7 +505,7 @@ namespace Zalvito.Service.Alrazo.App
                     LoadMedia(media);
                 }
             };
-            wc.DownloadDataAsync(new Uri(media.FilePath));
+            wc.DownloadDataAsync(new Uri(new Uri(ClientApp.Current.AppInfo.ServiceUrl), media.FilePath));
         }
         void _mediaTimer_Tick(object sender, EventArgs e)
         {

@@ -132,7 +132,7 @@ namespace Zalvito.Service.Alrazo.App
 		public void ChangedBusyState(bool busy, string remark = "正在搜索...")
 		{
 			this.ProgressIndicator_Main.Title = remark;
-			this.ProgressIndicator_Main.IsIndeterminate = busy;
+			this.ProgressIndicator_Main.IsIndicating = busy;
 		}
 
 		#endregion
