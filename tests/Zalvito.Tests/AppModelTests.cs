@@ -41,6 +41,28 @@ namespace Zalvito.Tests
             Assert.Null(HotKeyMediaInfo.ParseJson(new JObject { ["Title"] = "x", ["HotKeyID"] = "not a number" }));
         }
 
+        [Fact]
+        public void ClientAppSession_DerivesTheTokenSecretAndMakesTheUserFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "zalvito-" + Guid.NewGuid().ToString("N"));
+            var reply = new JObject { ["UID"] = 42, ["NickName"] = "小明", ["Token"] = "T1", ["AuthExpiration"] = "2030-01-02 03:04:05" };
+            try
+            {
+                var session = new Zalvito.Service.Alrazo.App.ClientAppSession("bob", "pwdhash", reply, folder);
+
+                Assert.Equal(42, session.UID);
+                Assert.Null(session.AuthType);
+                Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5), session.AuthExpiration);
+                Assert.Equal(Cryptography.EncryptSHA256("T1pwdhash"), session.TokenSecret);
+                Assert.True(Directory.Exists(session.UserSettingDirectoryPath));
+                Assert.Throws<InvalidOperationException>(() => new Zalvito.Service.Alrazo.App.ClientAppSession("bob", "p", new JObject { ["Token"] = "T" }, folder));
+            }
+            finally
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
         internal static MemoryStream MakeWave(int milliseconds)
         {
             var stream = new MemoryStream();
