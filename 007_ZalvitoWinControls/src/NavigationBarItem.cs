@@ -12,7 +12,7 @@ namespace Zalvito.WinControls
     [TemplateVisualState(Name = "MouseOver", GroupName = "CommonStates")]
     [TemplateVisualState(Name = "Disabled", GroupName = "CommonStates")]
     [TemplateVisualState(Name = "Selected", GroupName = "SelectionStates")]
-    [TemplatePart(Name = "TemplateBody", Type = typeof(Grid))]
+    [TemplatePart(Name = "TemplateHead", Type = typeof(Grid))]
     [TemplatePart(Name = "TemplateBody", Type = typeof(Grid))]
     [TemplateVisualState(Name = "Unfocused", GroupName = "FocusStates")]
     [TemplateVisualState(Name = "Focused", GroupName = "FocusStates")]
