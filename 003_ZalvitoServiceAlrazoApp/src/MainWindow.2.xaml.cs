@@ -81,7 +81,7 @@ namespace Zalvito.Service.Alrazo.App
             {
                 // The setter returns early when the value is unchanged, so slider visibility and
                 // the loading text are only touched on a real transition. The text is kept on
-                // Failed, so the error message stays visible.
+                // Error, so the error message stays visible.
                 if (_mediaLoadState == value)
                     return;
 
@@ -249,7 +249,7 @@ namespace Zalvito.Service.Alrazo.App
                 }
             }
             // Unloading first clears CurrentMedia and the old stream. Only then is the new media
-            // set and the state changed to Waitting.
+            // set and the state changed to Loading.
             UnloadMedia();
             CurrentMedia = media;
             MediaLoaded = LoadState.Loading;
@@ -293,7 +293,7 @@ namespace Zalvito.Service.Alrazo.App
                         BufferNetMedia(media, cachePath);
                     }
                     // The download callback re-enters LoadMedia once the file exists. Until then
-                    // MediaLoaded stays Waitting.
+                    // MediaLoaded stays Loading.
                     return;
                 }
                 else
@@ -354,7 +354,7 @@ namespace Zalvito.Service.Alrazo.App
             // Treat the token as expired one minute early, so a download cannot start on a token
             // that lapses mid-request. After a successful refresh the method calls itself again
             // with the same arguments. On failure it does nothing more, and the media stays in the
-            // Waitting state.
+            // Loading state.
             if (token.Expiration.AddMinutes(-1) < DateTime.Now)
             {
                 ProgressIndicatorMain.IsIndicating = true;
@@ -530,7 +530,7 @@ namespace Zalvito.Service.Alrazo.App
                 _mediaTimer.Stop();
                 _mediaTimer = null;
             }
-            // MediaStop runs before Close, while MediaLoaded is still Success; after this line it
+            // MediaStop runs before Close, while MediaLoaded is still Loaded; after this line it
             // returns early. MediaLoaded is reset last.
             MediaStop();
 
