@@ -162,7 +162,7 @@ namespace Zalvito.Service.Stub
             }
 
             // Everything else belongs to a signed-in session.
-            var account = this.accounts.FirstOrDefault(x => x.Token != null && x.Token == (string)(p["token"] ?? p["ApiName"]));
+            var account = this.FindByToken((string)(p["token"] ?? p["ApiName"]));
             if (account == null)
             {
                 return Refuse("reject-invalid-token", "登录已失效，请重新登录");
@@ -249,7 +249,7 @@ namespace Zalvito.Service.Stub
 
         private JsonResponse BootAuth(JObject body, JObject p)
         {
-            var account = this.accounts.FirstOrDefault(x => x.Token != null && x.Token == (string)p[KeyBootToken]);
+            var account = this.FindByToken((string)p[KeyBootToken]);
             if (account == null)
             {
                 return Refuse("reject-invalid-token", "登录已失效，请重新登录");
@@ -288,6 +288,11 @@ namespace Zalvito.Service.Stub
             return this.accounts.FirstOrDefault(x => x.Name == name);
         }
 
+        private Account FindByToken(string token)
+        {
+            return token == null ? null : this.accounts.FirstOrDefault(x => x.Token == token);
+        }
+
         private void SaveAccounts()
         {
             File.WriteAllText(this.accountsPath, JsonConvert.SerializeObject(this.accounts, Formatting.Indented));
@@ -311,6 +316,13 @@ namespace Zalvito.Service.Stub
             }
             this.smsCodes.Remove(mobile);
             return true;
+        }
+
+        private string IssueCaptcha(string id)
+        {
+            string code = this.captchas[id] = Zalvito.Identification.CreateCheckCode();
+            Console.WriteLine("验证码 " + id + ": " + code);
+            return code;
         }
 
         private bool CheckCaptcha(string id, string code)
@@ -561,18 +573,16 @@ namespace Zalvito.Service.Stub
             string image = null;
             if (query["methname"] == "getsafecode" && query["codeid"] != null)
             {
-                image = this.captchas[query["codeid"]] = Zalvito.Identification.CreateCheckCode();
-                Console.WriteLine("验证码 " + query["codeid"] + ": " + image);
+                image = this.IssueCaptcha(query["codeid"]);
             }
             else if (query["api"] == "User.VCodeImage" && query["vCodeID"] != null)
             {
-                image = this.captchas[query["vCodeID"]] = Zalvito.Identification.CreateCheckCode();
-                Console.WriteLine("验证码 " + query["vCodeID"] + ": " + image);
+                image = this.IssueCaptcha(query["vCodeID"]);
             }
             else if (query["url"] != null)
             {
                 // The payment QR: a picture of the pay data, for a signed-in session only.
-                var account = this.accounts.FirstOrDefault(x => x.Token != null && x.Token == query["token"]);
+                var account = this.FindByToken(query["token"]);
                 if (account != null && CheckSign(new JObject { ["Sign"] = query["Sign"], ["Params"] = p }, account.TokenSecret))
                 {
                     image = query["url"];
