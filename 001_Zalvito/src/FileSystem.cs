@@ -51,6 +51,7 @@ namespace Zalvito
                 string tempFilePath = path + TempSuffi;
                 using (var fs = File.OpenWrite(tempFilePath))
                 {
+                    fs.SetLength(0);
                     var bytes = (encode == null ? Encoding.UTF8 : encode).GetBytes(data);
                     fs.Write(bytes, 0, bytes.Length);
                 }

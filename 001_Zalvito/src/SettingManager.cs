@@ -347,7 +347,7 @@ namespace Zalvito
                 }
                 else if (obj[key] != null)
                 {
-                    obj[key].Remove();
+                    obj[key].Parent.Remove();
                 }
                 if (AutoSave)
                 {
@@ -382,7 +382,7 @@ namespace Zalvito
                 }
                 else if (obj[key] != null)
                 {
-                    obj[key].Remove();
+                    obj[key].Parent.Remove();
                 }
                 if (AutoSave)
                 {
@@ -405,7 +405,7 @@ namespace Zalvito
                 var obj = Get(path);
                 if (obj[key] != null)
                 {
-                    obj[key].Remove();
+                    obj[key].Parent.Remove();
                 }
                 if (AutoSave)
                 {

@@ -141,14 +141,13 @@ namespace Zalvito.WinControls
             if (e.Key == Key.Return)
             {
                 // The Enter key rejects blank or whitespace-only text, which the OK button does
-                // not. The Enter key also skips CheckFunc, so the two ways of accepting the text
-                // apply different rules.
+                // not; otherwise it goes through OK_Click, so CheckFunc applies to both.
                 if (string.IsNullOrWhiteSpace(Text))
                 {
                     ExtMessageBox.Show("输入的内容不能为空", "错误", ExtMesType.Error, ExtMesButtons.Ok);
                     return;
                 }
-                this.DialogResult = true;
+                OK_Click(sender, e);
             }
             //如果按下了Esc按键，相当于点击取消按键
             else if (e.Key == Key.Escape)

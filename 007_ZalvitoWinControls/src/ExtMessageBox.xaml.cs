@@ -93,7 +93,7 @@ namespace Zalvito.WinControls
                     this.button1.Visibility = Visibility.Visible;
                     this.button2.Content = "重试";
                     this.button2.Visibility = Visibility.Visible;
-                    this.button3.Content = "忽略";
+                    this.button3.Content = "退出";
                     this.button3.Visibility = Visibility.Visible;
                     this.button1.Focus();
                     break;
@@ -172,7 +172,7 @@ namespace Zalvito.WinControls
             {
                 _mesBoxResult = ExtMesResult.Retry;
             }
-            else if (button.Content.ToString() == "忽略")
+            else if (button.Content.ToString() == "退出")
             {
                 _mesBoxResult = ExtMesResult.Ignore;
             }

@@ -690,7 +690,7 @@ namespace Zalvito.WinControls
 
         private void DoCloseOther(object obj)
         {
-            foreach (var item in Items)
+            foreach (var item in this.Items.ToList())
             {
                 if (item == null)
                     continue;

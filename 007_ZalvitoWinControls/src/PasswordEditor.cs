@@ -46,9 +46,17 @@ namespace Zalvito.WinControls
 			{
 				return;
 			}
-			// Reached only for edits not routed through OnTextInput (such as deletes); Text then
-			// holds mask characters, so the stored password becomes those characters.
-			Password = Text;
+			// Reached only for edits not routed through OnTextInput (deletes, cut, paste): each change
+			// is applied to the password, taking added characters from Text (real only for a paste).
+			string text = m_password;
+			foreach (TextChange change in e.Changes)
+			{
+				text = text.Remove(change.Offset, change.RemovedLength).Insert(change.Offset, Text.Substring(change.Offset, change.AddedLength));
+			}
+			int start = SelectionStart;
+			Password = text;
+			// Setting Password rewrites Text and resets the caret, so it is restored where the edit left it.
+			SelectionStart = start;
 		}
 		/// <summary>
 		/// 附着于: PreviewKeyDown

@@ -52,6 +52,26 @@ namespace Zalvito.Tests
         }
 
         [Fact]
+        public void SettingManager_RemovedValuesReadTheirDefaults()
+        {
+            string path = Path.Combine(this.folder, "removed.json");
+            var writer = new SettingManager(path, false);
+            writer.SetValue("Top", 3, "MainWindow");
+            writer.SetValue("Left", 4, "MainWindow");
+            writer.SetValues("Keys", new[] { "a" });
+            writer.RemoveValue("Top", "MainWindow");
+            writer.SetValue("Left", null, "MainWindow");
+            writer.SetValues("Keys", null);
+            writer.Save();
+            WaitForFile(path, "MainWindow");
+
+            var reader = new SettingManager(path);
+            Assert.Equal(-1, reader.GetIntValue("Top", -1, "MainWindow"));
+            Assert.Equal(-1, reader.GetIntValue("Left", -1, "MainWindow"));
+            Assert.Null(reader.GetStringValue("Keys", null));
+        }
+
+        [Fact]
         public void SettingManager_UnreadableFileStartsEmpty()
         {
             string path = Path.Combine(this.folder, "broken.json");
@@ -88,6 +108,8 @@ namespace Zalvito.Tests
         {
             string path = Path.Combine(this.folder, "data.txt");
             "第一".SaveStringWithSafe(path);
+            // A longer temporary file left by a write that stopped before its swap.
+            File.WriteAllText(path + FileSystem.TempSuffi, "一个更长的旧内容");
             FileSystem.SaveStringWithSafe("第二", path);
             Assert.Equal("第二", path.ReadStringWithSafe());
             Assert.False(File.Exists(path + FileSystem.TempSuffi));

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -68,12 +70,19 @@ namespace Zalvito.Tests
         }
 
         [Fact]
-        public void JsonAPIRequest_SignsTheCompactParamsAndReadsTheReply()
+        public void JsonAPIRequest_AsyncSignsTheCompactParamsAndHandsOnTheReply()
         {
-            this.reply = new JsonResponse(ResponseCode.Suc, "", ResponseMsgType.NormalTip, new JsonData(new JObject { ["UID"] = 7 })).ToJson().ToString();
-            var result = JsonAPIRequest.ExecuteRequest(new JObject { ["cmd"] = "Info/MainMedia" }, this.Url, "secret");
+            this.reply = new JsonResponse(ResponseCode.Suc, "请购买", ResponseMsgType.BuyTip, new JsonData(new JObject { ["UID"] = 7 })).ToJson().ToString();
+            ExecuteRequestCompletedResult completed = null;
+            var done = new ManualResetEvent(false);
+            JsonAPIRequest.ExecuteRequestAsync(new JObject { ["cmd"] = "Info/MainMedia" }, this.Url, "secret", r => { completed = r; done.Set(); });
+            Assert.True(done.WaitOne(20000));
 
+            Assert.Null(completed.Error);
+            var result = completed.Result;
             Assert.Equal(ResponseCode.Suc, result.Code);
+            Assert.Equal("请购买", result.Msg);
+            Assert.Equal(ResponseMsgType.BuyTip, result.MsgType);
             Assert.Equal(7, ((JToken)result.Data)["UID"].Value<int>());
             var body = JObject.Parse(this.sentBody);
             var sentParams = (JObject)body["Params"];
@@ -111,17 +120,6 @@ namespace Zalvito.Tests
         }
 
         [Fact]
-        public void JsonResponse_RoundTripsThroughJsonAPIResult()
-        {
-            var response = new JsonResponse(ResponseCode.NeedLogin, "请登录", ResponseMsgType.BuyTip);
-            var result = new JsonAPIResult(response.ToJson());
-            Assert.Equal(ResponseCode.NeedLogin, result.Code);
-            Assert.Equal("请登录", result.Msg);
-            Assert.Equal(ResponseMsgType.BuyTip, result.MsgType);
-            Assert.Null(result.Data);
-        }
-
-        [Fact]
         public void APISoaData_SignsOnceAndHidesTheSecret()
         {
             var soa = new APISoaData(new SoaServiceConfig("app", this.Url, " se cret "));
@@ -136,6 +134,16 @@ namespace Zalvito.Tests
             Assert.DoesNotContain("secret", sent.Values);
             Assert.Contains("app", sent.Values);
             Assert.Throws<ArgumentException>(() => soa.MakeSign());
+
+            // The sign is SHA-256 of key=value pairs in key order, keys lowercased, the secret
+            // (without its spaces) among them and null values left out, less the last separator's final character.
+            // The key names and separators are the library's hidden strings.
+            Func<int, string> hidden = id => (string)typeof(APISoaData).Assembly.GetType("wDQNBxVGpf4m6iKxMw.YgI0CVypfxADOscSPl")
+                .GetMethod("tfgP2ms95L", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { id });
+            var signed = new SortedDictionary<string, object>(sent) { [hidden(150)] = "secret" };
+            signed.Remove(hidden(172));
+            string text = string.Concat(signed.Where(p => p.Value != null).Select(p => p.Key.ToLower() + hidden(56) + p.Value + hidden(62)));
+            Assert.Equal(Zalvito.Cryptography.EncryptSHA256(text.Substring(0, text.Length - 1)), sent[hidden(172)]);
         }
 
         [Fact]
