@@ -1,7 +1,8 @@
 // Stand-in for the app's backend service, which can't be had. A small HTTP server on 127.0.0.1
 // that answers what the app sends, under the names the app reads: knock, sign-in and BootAuth,
 // registration, password reset and change, the media lists, search, the media storage token and
-// its objects, the service prices and orders. It is a sign-in stand-in (accounts are only those
+// its objects, the service prices and orders, the new version's installer (a placeholder in a zip)
+// and a plain page for the official site and support links. It is a sign-in stand-in (accounts are only those
 // registered through it, kept in accounts.json beside it; it grants no paid service) and a billing
 // stand-in (an order always stays unpaid). Replies are built with the project's own JsonResponse.
 using System;
@@ -41,6 +42,7 @@ namespace Zalvito.Service.Stub
         private readonly string root;
         private readonly string folder;
         private readonly string version;
+        private readonly string minVersion;
         private readonly string accountsPath;
         private readonly List<Account> accounts;
         private readonly Dictionary<string, string> captchas = new Dictionary<string, string>();
@@ -67,11 +69,13 @@ namespace Zalvito.Service.Stub
         /// <param name="port">端口</param>
         /// <param name="folder">数据目录(accounts.json, prices.json, media)</param>
         /// <param name="version">商店版本号, null 表示不提示新版本</param>
-        public ServiceStub(int port, string folder, string version)
+        /// <param name="minVersion">可运行的最低版本号, null 表示不强制升级</param>
+        public ServiceStub(int port, string folder, string version, string minVersion)
         {
             this.root = "http://127.0.0.1:" + port;
             this.folder = folder;
             this.version = version;
+            this.minVersion = minVersion;
             this.accountsPath = Path.Combine(folder, "accounts.json");
             this.accounts = File.Exists(this.accountsPath)
                 ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(this.accountsPath))
@@ -127,6 +131,16 @@ namespace Zalvito.Service.Stub
             else if (path.StartsWith("/services/media/"))
             {
                 this.WriteMedia(context, path.Substring("/services/media/".Length));
+            }
+            else if (path == "/")
+            {
+                this.Write(context, 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(
+                    "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>ZalvitoServiceStub</title></head>" +
+                    "<body><h1>ZalvitoServiceStub</h1><p>后台服务的替身：官网与客服的页面都在这里。</p></body></html>"));
+            }
+            else if (this.version != null && path == this.SetupPath())
+            {
+                this.WriteSetup(context);
             }
             else
             {
@@ -224,11 +238,33 @@ namespace Zalvito.Service.Stub
                 data[KeyNewVersion] = new JObject
                 {
                     [KeyStoreVersion] = this.version,
-                    [KeyAppVersion] = this.version,
-                    [KeyDownloadUrl] = this.root + "/"
+                    // The lowest version that may still run; without --min-version no app is below it,
+                    // so the notice is optional.
+                    [KeyAppVersion] = this.minVersion ?? "0.0.0",
+                    [KeyDownloadUrl] = this.root + this.SetupPath()
                 };
             }
             return Ok("200", data);
+        }
+
+        private string SetupPath()
+        {
+            return "/setup/" + this.version + "/ZalvitoSetup.zip";
+        }
+
+        /// <summary>
+        /// The installer can't be had: the zip holds one text file that stands in for it, which the
+        /// app unzips and opens with its default program.
+        /// </summary>
+        private void WriteSetup(HttpListenerContext context)
+        {
+            using (var zip = new Ionic.Zip.ZipFile(Encoding.UTF8))
+            using (var stream = new MemoryStream())
+            {
+                zip.AddEntry("ZalvitoSetup.txt", "这是 ZalvitoServiceStub 提供的安装程序替身(版本 " + this.version + ")，不安装任何东西。", Encoding.UTF8);
+                zip.Save(stream);
+                this.Write(context, 200, "application/zip", stream.ToArray());
+            }
         }
 
         private JsonResponse Login(JObject body, JObject p)
