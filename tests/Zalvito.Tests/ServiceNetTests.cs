@@ -69,14 +69,23 @@ namespace Zalvito.Tests
             this.listener.Close();
         }
 
+        /// <summary>
+        /// Runs ExecuteRequestAsync and waits for what it hands to its callback.
+        /// </summary>
+        private static ExecuteRequestCompletedResult ExecuteAsync(JObject paramsData, string url, string signSecret)
+        {
+            ExecuteRequestCompletedResult completed = null;
+            var done = new ManualResetEvent(false);
+            JsonAPIRequest.ExecuteRequestAsync(paramsData, url, signSecret, r => { completed = r; done.Set(); });
+            Assert.True(done.WaitOne(20000));
+            return completed;
+        }
+
         [Fact]
         public void JsonAPIRequest_AsyncSignsTheCompactParamsAndHandsOnTheReply()
         {
             this.reply = new JsonResponse(ResponseCode.Suc, "请购买", ResponseMsgType.BuyTip, new JsonData(new JObject { ["UID"] = 7 })).ToJson().ToString();
-            ExecuteRequestCompletedResult completed = null;
-            var done = new ManualResetEvent(false);
-            JsonAPIRequest.ExecuteRequestAsync(new JObject { ["cmd"] = "Info/MainMedia" }, this.Url, "secret", r => { completed = r; done.Set(); });
-            Assert.True(done.WaitOne(20000));
+            var completed = ExecuteAsync(new JObject { ["cmd"] = "Info/MainMedia" }, this.Url, "secret");
 
             Assert.Null(completed.Error);
             var result = completed.Result;
@@ -103,10 +112,7 @@ namespace Zalvito.Tests
         [Fact]
         public void JsonAPIRequest_AsyncGivesTheErrorForAClosedPort()
         {
-            ExecuteRequestCompletedResult completed = null;
-            var done = new ManualResetEvent(false);
-            JsonAPIRequest.ExecuteRequestAsync(new JObject(), "http://127.0.0.1:" + FreePort() + "/", "s", r => { completed = r; done.Set(); });
-            Assert.True(done.WaitOne(20000));
+            var completed = ExecuteAsync(new JObject(), "http://127.0.0.1:" + FreePort() + "/", "s");
             Assert.NotNull(completed.Error);
             Assert.Null(completed.Result);
         }
