@@ -144,7 +144,7 @@ namespace Zalvito
         {
             // LoginTime is written without fractional seconds, so a JSON round trip keeps
             // milliseconds but an XML round trip drops them.
-            XElement xml = new XElement("clb", new XAttribute("SID", this.SID),
+            XElement xml = new XElement(nXYdefqsw8Am6uFlil.UuC3Dekl6GON997Zri.beamYaPgPG(802), new XAttribute("SID", this.SID),
                 new XAttribute("RemeberPassword", this.RemeberPassword),
                 new XAttribute("AutoLogin", this.AutoLogin),
                 new XAttribute("LoginTime", this.LoginTime.ToString("yyyy-MM-dd HH:mm:ss")));

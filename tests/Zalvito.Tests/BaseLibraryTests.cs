@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
-using System.Xml.Linq;
 using Xunit;
 
 namespace Zalvito.Tests
@@ -89,18 +87,21 @@ namespace Zalvito.Tests
             Assert.Empty(manager.UserLoginFormCollection);
 
             manager.AddLoginFormHistory(new LoginFormInfo(0, "alice", "p1"));
-            manager.AddLoginFormHistory(new LoginFormInfo(0, "bob", "p2"));
-            manager.AddLoginFormHistory(new LoginFormInfo(0, "alice", "p3"));
-            Assert.Equal(new[] { "alice", "bob" }, manager.UserLoginFormCollection.Select(x => x.Account));
-            Assert.Equal("p3", manager.UserLoginFormCollection[0].Password);
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "bob", "p2") { LoginTime = DateTime.Now.AddMinutes(-1) });
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "carol", "p4"));
+            manager.AddLoginFormHistory(new LoginFormInfo(0, "alice", "p3") { Token = "t", TokenSecret = "ts" });
+            Assert.Equal(new[] { "alice", "carol", "bob" }, manager.UserLoginFormCollection.Select(x => x.Account));
 
-            manager.DeleteLoginFormHistory("bob");
-            Assert.Single(manager.UserLoginFormCollection);
+            manager.DeleteLoginFormHistory("carol");
+            settings.Save();
+            WaitForFile(settings.Path, settings.ToString());
 
-            // The history is stored as Base64 of the XML of its entries.
-            string saved = (string)Newtonsoft.Json.Linq.JObject.Parse(settings.ToString()).Properties().Single().Value;
-            var xml = XElement.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(saved)));
-            Assert.Equal("alice", xml.Elements().Single().Attribute("Account").Value);
+            // The next start reads the history back from the same file.
+            var history = new LoginFormManager(new SettingManager(settings.Path, false)).UserLoginFormCollection;
+            Assert.Equal(new[] { "alice", "bob" }, history.Select(x => x.Account));
+            Assert.Equal(new[] { "p3", "p2" }, history.Select(x => x.Password));
+            Assert.Equal("t", history[0].Token);
+            Assert.Equal("ts", history[0].TokenSecret);
         }
 
         [Fact]
