@@ -45,14 +45,15 @@ namespace Zalvito
                     // Masking the sign bit keeps iNum non-negative, so both remainders below stay
                     // in range.
                     iNum = BitConverter.ToInt32(buffer, 0) & int.MaxValue;
-                    // Even values give a digit character and odd values give an upper-case letter.
+                    // Even values give a digit character and odd values give an upper-case letter;
+                    // the rest of the value, without that bit, picks which one.
                     if ((iNum % 2) == 0)
                     {
-                        ch = (char)(0x30 + ((ushort)(iNum % 10)));
+                        ch = (char)(0x30 + ((ushort)(iNum / 2 % 10)));
                     }
                     else
                     {
-                        ch = (char)(0x41 + ((ushort)(iNum % 0x1a)));
+                        ch = (char)(0x41 + ((ushort)(iNum / 2 % 0x1a)));
                     }
                     strValue = strValue + ch.ToString();
                 }
@@ -85,11 +86,16 @@ namespace Zalvito
                     int x2 = random.Next(image.Width);
                     int y1 = random.Next(image.Height);
                     int y2 = random.Next(image.Height);
-                    g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                    using (Pen pen = new Pen(Color.Silver))
+                    {
+                        g.DrawLine(pen, x1, y1, x2, y2);
+                    }
                 }
-                Font font = new Font(nXYdefqsw8Am6uFlil.UuC3Dekl6GON997Zri.beamYaPgPG(756), 12f, (FontStyle.Bold | FontStyle.Italic));
-                System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height), Color.Blue, Color.DarkRed, 1.2f, true);
-                g.DrawString(checkCode, font, brush, 2f, 2f);
+                using (Font font = new Font(nXYdefqsw8Am6uFlil.UuC3Dekl6GON997Zri.beamYaPgPG(756), 12f, (FontStyle.Bold | FontStyle.Italic)))
+                using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height), Color.Blue, Color.DarkRed, 1.2f, true))
+                {
+                    g.DrawString(checkCode, font, brush, 2f, 2f);
+                }
                 // Draws 100 random coloured pixels over the finished text.
                 for (int i = 0; i < 100; i++)
                 {
@@ -97,7 +103,10 @@ namespace Zalvito
                     int y = random.Next(image.Height);
                     image.SetPixel(x, y, Color.FromArgb(random.Next()));
                 }
-                g.DrawRectangle(new Pen(Color.Silver), 0, 0, image.Width - 1, image.Height - 1);
+                using (Pen pen = new Pen(Color.Silver))
+                {
+                    g.DrawRectangle(pen, 0, 0, image.Width - 1, image.Height - 1);
+                }
                 g.Dispose();
                 return image;
             }

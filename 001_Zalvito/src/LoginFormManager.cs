@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
@@ -20,10 +20,12 @@ namespace Zalvito
         public LoginFormManager(SettingManager settings)
         {
             this._Settings = settings;
+            // The history is read here, so Add, Delete and Save always have the list to work on.
+            this._UserLoginFormReadOnlyCollection = this.UserLoginFormCollection;
         }
         /// <summary>
-        /// The list is filled only by the first read of UserLoginFormCollection; Add, Delete and
-        /// Save all work on it, so that getter has to run before any of them.
+        /// The list is filled by the first read of UserLoginFormCollection, which the constructor
+        /// makes.
         /// </summary>
         private List<LoginFormInfo> _UserLoginFormList;
         private ReadOnlyCollection<LoginFormInfo> _UserLoginFormReadOnlyCollection;

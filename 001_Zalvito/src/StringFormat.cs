@@ -249,23 +249,23 @@ namespace Zalvito
             var sString = @"(http://)? [a-zA-Z0-9_-]+(\. [a-zA-Z0-9_-]+)+ ([-\u4E00-\u9FA5A-Za-z0-9+&@#/%?=~_|!:,. ;])*";
             string tempString = sourceString;
             int count = 0;
-            // The search goes backwards from the last href, and each pass removes what it found
-            // from sourceString, so the positions in tempString stay valid while edits are made
-            // further right. The loop ends when no href is left.
+            // The search goes backwards from the last href, and each pass removes the href and its
+            // url up to the closing quote from sourceString, so the positions in tempString stay
+            // valid while edits are made further right. The loop ends when no href is left.
             while (count != -1)
             {
                 count = sourceString.LastIndexOf(@"href=""");
                 if (count != -1)
                 {
-                    int index = count;
+                    int index = count + 6;
                     for (; index < sourceString.Length; index++)
                     {
-                        if (!Regex.IsMatch(sourceString[index].ToString(), @"[\""|']"))
+                        if (Regex.IsMatch(sourceString[index].ToString(), @"[\""|']"))
                         {
                             break;
                         }
                     }
-                    string urlStr = sourceString.Substring(count, index - count);
+                    string urlStr = sourceString.Substring(count + 6, index - count - 6);
                     sourceString = sourceString.Remove(count, index - count);
                     if (Regex.IsMatch(urlStr, sString, RegexOptions.IgnoreCase))
                     {
@@ -295,15 +295,15 @@ namespace Zalvito
                 count = sourceString.LastIndexOf(@"href=""");
                 if (count != -1)
                 {
-                    int index = count;
+                    int index = count + 6;
                     for (; index < sourceString.Length; index++)
                     {
-                        if (!Regex.IsMatch(sourceString[index].ToString(), @"[\""|']"))
+                        if (Regex.IsMatch(sourceString[index].ToString(), @"[\""|']"))
                         {
                             break;
                         }
                     }
-                    string urlStr = sourceString.Substring(count, index - count);
+                    string urlStr = sourceString.Substring(count + 6, index - count - 6);
                     sourceString = sourceString.Remove(count, index - count);
                     if (Regex.IsMatch(urlStr, sString, RegexOptions.IgnoreCase))
                     {
@@ -345,12 +345,11 @@ namespace Zalvito
                 {
                     key = "";
                 }
-                // The word is placed into the regex as it stands, so regex metacharacters in
-                // blacklist entries change what matches. Image or tag forms containing the word
-                // are removed first, then bare occurrences.
-                string temp = @"(\[|\<)(img|yb)( )+" + item + @"(\ ]|\>)";
+                // The word is escaped, so it matches as plain text. Image or tag forms containing
+                // the word are removed first, then bare occurrences.
+                string temp = @"(\[|\<)(img|yb)( )+" + Regex.Escape(item) + @"(\]|\>)";
                 sourceString = Regex.Replace(sourceString, temp, key, RegexOptions.IgnoreCase);
-                sourceString = Regex.Replace(sourceString, item, key, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, Regex.Escape(item), key, RegexOptions.IgnoreCase);
             }
             return sourceString;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace Zalvito
@@ -37,9 +38,8 @@ namespace Zalvito
             }
             else
             {
-                // Parsing follows the current culture, so "1.5" may fail or misread where comma is
-                // the decimal separator.
-                result = new float?(Convert.ToSingle(xAttribute.Value));
+                // Parsed with the invariant culture, the form XML writes numbers in.
+                result = new float?(Convert.ToSingle(xAttribute.Value, CultureInfo.InvariantCulture));
             }
             return result;
         }

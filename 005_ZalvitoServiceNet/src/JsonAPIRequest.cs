@@ -150,9 +150,8 @@ namespace Zalvito.Service.Net
             }
             foreach (var param in paramsData)
             {
-                // Values are appended without URL encoding, so characters like & or = in a value
-                // change the query.
-                params2Query.Append(param.Key).Append("=").Append(param.Value).Append("&");
+                // Values are URL encoded, so characters like & or = in a value stay in it.
+                params2Query.Append(param.Key).Append("=").Append(Uri.EscapeDataString(param.Value.ToString())).Append("&");
             }
             if (!string.IsNullOrEmpty(signSecret))
             {
@@ -187,7 +186,7 @@ namespace Zalvito.Service.Net
             }
             foreach (var param in paramsData)
             {
-                params2Query.Append(param.Key).Append("=").Append(param.Value).Append("&");
+                params2Query.Append(param.Key).Append("=").Append(Uri.EscapeDataString(param.Value.ToString())).Append("&");
             }
             if (!string.IsNullOrEmpty(signSecret))
             {
@@ -223,7 +222,7 @@ namespace Zalvito.Service.Net
             }
             foreach (var param in paramsData)
             {
-                params2Query.Append(param.Key).Append("=").Append(param.Value).Append("&");
+                params2Query.Append(param.Key).Append("=").Append(Uri.EscapeDataString(param.Value.ToString())).Append("&");
             }
             if (!string.IsNullOrEmpty(signSecret))
             {

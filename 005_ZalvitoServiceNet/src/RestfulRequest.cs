@@ -65,7 +65,14 @@ namespace Zalvito.Service.Net
             }
 
             // Two checks follow: the message-level Success flag, then the result Code.
-            ResponseMessage<TData> responseMessage = restClient.Execute<ResponseMessage<TData>>(request).Data;
+            IRestResponse<ResponseMessage<TData>> response = restClient.Execute<ResponseMessage<TData>>(request);
+            ResponseMessage<TData> responseMessage = response.Data;
+
+            // No data means the request or the reading of its reply failed.
+            if (responseMessage == null)
+            {
+                throw new Exception(response.ErrorMessage, response.ErrorException);
+            }
 
             if (!responseMessage.Success)
             {

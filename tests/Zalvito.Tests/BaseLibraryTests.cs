@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Zalvito.Tests
@@ -102,6 +103,19 @@ namespace Zalvito.Tests
             Assert.Equal(new[] { "p3", "p2" }, history.Select(x => x.Password));
             Assert.Equal("t", history[0].Token);
             Assert.Equal("ts", history[0].TokenSecret);
+
+            // A login on a new manager whose history was not looked at first.
+            var next = new LoginFormManager(new SettingManager(settings.Path, false));
+            next.AddLoginFormHistory(new LoginFormInfo(0, "dave", "p5"));
+            Assert.Equal(new[] { "dave", "alice", "bob" }, next.UserLoginFormCollection.Select(x => x.Account));
+        }
+
+        [Fact]
+        public async Task StringFormat_ReplaceLinkForHtmlEndsForAnHref()
+        {
+            string html = @"<a href=""http://example.com/a"">a</a><a href=""http://example.com/b"">b</a>";
+            var replace = Task.Run(() => html.ReplaceLinkForHtml("_blank") + html.ReplaceLinkForHtml("_blank", "http://t/"));
+            Assert.Same(replace, await Task.WhenAny(replace, Task.Delay(10000)));
         }
 
         [Fact]

@@ -123,6 +123,9 @@ namespace Zalvito.Tests
             var data = new JObject { ["req"] = "VCode", ["Timestamp"] = "100" };
             Uri url = JsonAPIRequest.GetServiceResourceUrl(data, this.Url, "k");
             Assert.Equal("?req=VCode&Timestamp=100&Sign=" + Zalvito.Cryptography.EncryptSHA256(data.ToString(Newtonsoft.Json.Formatting.None) + "k"), url.Query);
+
+            // A value with the query's own characters stays one value.
+            Assert.Equal("?q=a%26b%3Dc%2Bd%23", JsonAPIRequest.GetServiceResourceUrl(new JObject { ["q"] = "a&b=c+d#" }, this.Url, null).Query);
         }
 
         [Fact]
@@ -168,6 +171,10 @@ namespace Zalvito.Tests
 
             this.reply = "{\"Success\":false,\"Error\":\"拒\"}";
             Assert.Equal("拒", Assert.Throws<Exception>(() => request.ExecuteRequest<ResponseResult<string>>("items", Method.GET, new Dictionary<string, object>())).Message);
+
+            // No server: the transport error is handed on.
+            var closed = new RestfulRequest("http://127.0.0.1:" + FreePort() + "/");
+            Assert.NotNull(Assert.Throws<Exception>(() => closed.ExecuteRequest<ResponseResult<string>>("items", Method.GET, new Dictionary<string, object>())).InnerException);
         }
 
         [Fact]
