@@ -166,9 +166,10 @@ namespace Zalvito.Service.Alrazo.App
             // whenever Token is replaced.
             TokenSecret =Cryptography.EncryptSHA256(Token + signSecret);
 
-            // Trim drops backslashes at either end of the given path. The verbatim @"\\" adds two
-            // backslash characters, so "C:\App\" with UID 42 gives "C:\App\\42\\".
-            UserSettingDirectoryPath = appSettingDirectoryPath.Trim(new char[] { '\\' }) + @"\\" + UID.ToString() + @"\\";
+            // TrimEnd drops backslashes at the end of the given path, so a share's leading "\\"
+            // stays. The verbatim @"\\" adds two backslash characters, so "C:\App\" with UID 42
+            // gives "C:\App\\42\\".
+            UserSettingDirectoryPath = appSettingDirectoryPath.TrimEnd(new char[] { '\\' }) + @"\\" + UID.ToString() + @"\\";
             if (!System.IO.Directory.Exists(UserSettingDirectoryPath))
             {
                 System.IO.Directory.CreateDirectory(UserSettingDirectoryPath);

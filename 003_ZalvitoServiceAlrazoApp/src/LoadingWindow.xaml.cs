@@ -291,6 +291,12 @@ namespace Zalvito.Service.Alrazo.App
         /// <param name="e"></param>
         private void Client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            // 下载失败或被取消, 文件不完整, 不安装
+            if (e.Error != null || e.Cancelled)
+            {
+                ClientApp.Current.ShowServiceMessage("文件读取失败！请重新尝试下载或者点击确认进入旧版本。", 1);
+                return;
+            }
             // 安装程序
             SetupNewApp();
         }
@@ -334,17 +340,26 @@ namespace Zalvito.Service.Alrazo.App
                                 // 解压到目录下
                                 zip[e.FileName].Extract(directory);                                
 
-                                // 读取解压出来的文件，如果文件找到了
+                                // 目录条目解压出的是目录, 不是文件
+                                if (e.IsDirectory)
+                                {
+                                    continue;
+                                }
+
+                                // 读取解压出来的文件，如果文件找到了: 安装程序(.exe/.msi)优先，否则用第一个文件
                                 if (File.Exists(directory + e.FileName))
                                 {
-                                    filePath = directory + e.FileName;
-                                    break;
+                                    string fileName = e.FileName.ToLower();
+                                    if (filePath == null || fileName.EndsWith(".exe") || fileName.EndsWith(".msi"))
+                                    {
+                                        filePath = directory + e.FileName;
+                                    }
                                 }
                                 else
                                 {
                                     // 无法找到程序
                                     ClientApp.Current.ShowServiceMessage("文件读取失败！请重新尝试下载或者点击确认进入旧版本。", 1);
-                                    break;
+                                    return;
                                 }
                             }
                         }
@@ -450,6 +465,8 @@ namespace Zalvito.Service.Alrazo.App
 
                 if (result == null || result.Code != "200")
                 {
+                    // 自动登录失败, 转到登录窗口
+                    ClientApp.Current.ShowLoginPage();
                     return;
                 }
 

@@ -121,9 +121,9 @@ namespace Zalvito.Service.Alrazo.App
                 var data = this.GetSelectedLoginFormInfo();
                 this.RemeberPwdField.IsChecked = !string.IsNullOrWhiteSpace(data.Password);
                 this.AutoLoginField.IsChecked = data.AutoLogin;
-                // Unlike the check above, a saved empty or whitespace password still shows the
-                // placeholder here, and only null leaves the box empty.
-                this.PasswordField.Password = data.Password == null ? "" : "#####";
+                // As on loading, a saved empty or whitespace password leaves the box empty, so
+                // the placeholder is never hashed and sent as the password.
+                this.PasswordField.Password = string.IsNullOrWhiteSpace(data.Password) ? "" : "#####";
                 this._sha256Pwd = data.Password;
             }
             else

@@ -404,8 +404,8 @@ namespace Zalvito.Service.Alrazo.App
                 try
                 {
                     // The entry is removed before EndGetObject, so a failed download also frees
-                    // the title for a later retry.
-                    _mediaCacheing.Remove(media);
+                    // the title for a later retry; the UI thread, which owns the list, removes it.
+                    Dispatcher.BeginInvoke(new Action(() => _mediaCacheing.Remove(media)));
 
                     var res = client.EndGetObject(ar);
                     var list = new List<byte>();
@@ -483,6 +483,11 @@ namespace Zalvito.Service.Alrazo.App
 
                 if (we.Error != null)
                 {
+                    // Marked failed, so playing the same clip again retries it.
+                    if (media.IsSameMedia(CurrentMedia))
+                    {
+                        MediaLoaded = LoadState.Error;
+                    }
                     MessageToolTip.Show(media.Title + "下载失败：" + we.Error.Message);
 
                     wc.Dispose();

@@ -35,6 +35,10 @@ namespace Zalvito.Service.Alrazo.App
 		/// means start from the first page.
 		/// </summary>
 		private string _lastPoint;
+		/// <summary>
+		/// Keywords of the search that _lastPoint belongs to; more results asks with them.
+		/// </summary>
+		private string _keywords;
 
 		#endregion
 
@@ -78,7 +82,7 @@ namespace Zalvito.Service.Alrazo.App
 
 		void Button_HasMore_Click(object sender, RoutedEventArgs e)
 		{
-			this.SearchData(null);
+			this.SearchData(this._keywords);
 		}
 		#endregion
 
@@ -105,6 +109,7 @@ namespace Zalvito.Service.Alrazo.App
 				Zalvito.WinControls.MessageToolTip.Show("请先输入关键字，然后点击搜索按钮！", 2000);
 				return;
 			}
+			this._keywords = keywords;
 
 			// _hasMoreResult is still true only when this call comes from the more-results button,
 			// so it picks the busy text.

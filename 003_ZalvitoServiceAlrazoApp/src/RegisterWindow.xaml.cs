@@ -290,7 +290,8 @@ namespace Zalvito.Service.Alrazo.App
         /// <param name="e"></param>
         private void Button_SendSMSCode_Click(object sender, RoutedEventArgs e)
         {
-            if (_isWaitting == false)
+            // The button is off while a send is pending, which also stops Enter from sending twice.
+            if (_isWaitting == false && Button_SendSMSCode.IsEnabled)
             {
                 if (CheckIsEmpty(TextEditor_Mobile.Text))
                 {

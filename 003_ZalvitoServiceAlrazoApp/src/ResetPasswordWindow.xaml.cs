@@ -174,9 +174,9 @@ namespace Zalvito.Service.Alrazo.App
         }
         private void Button_SendSMSCode_Click(object? sender, RoutedEventArgs? e)
         {
-            // While a countdown runs, both the button and the Enter key are ignored, which keeps a
-            // second send from starting a second timer.
-            if (!_isWaitting)
+            // While a send is pending or a countdown runs, both the button and the Enter key are
+            // ignored, which keeps a second send from starting a second timer.
+            if (!_isWaitting && this.Button_SendSMSCode.IsEnabled)
             {
                 if (string.IsNullOrWhiteSpace(this.TextEditor_Mobile.Text))
                 {

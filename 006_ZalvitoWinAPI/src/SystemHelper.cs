@@ -120,6 +120,7 @@ namespace Zalvito.WinAPI
                                 virt = n.GetPhysicalAddress().GetAddressBytes().Select(x => x.ToString("X2")).ToSplitString("-"); ;
                             }
                         }
+                        rk.Close();
                     }
                 }
                 // A subtype 0 address is preferred over a subtype 2 one; "*" means neither was
@@ -162,6 +163,7 @@ namespace Zalvito.WinAPI
                     {
                         result.Add(n);
                     }
+                    rk.Close();
                 }
             }
             return result;
@@ -196,6 +198,7 @@ namespace Zalvito.WinAPI
                             }
                         }
                     }
+                    rk.Close();
                 }
             }
             return result;
@@ -235,6 +238,8 @@ namespace Zalvito.WinAPI
                 Microsoft.Win32.RegistryKey CommandlineRegistryKeyTemp = ApplicationRegistryKeyTemp.CreateSubKey(@"shell\open\command");
                 CommandlineRegistryKeyTemp.SetValue("", _CommandLine);
                 CommandlineRegistryKeyTemp.Close();
+                ApplicationRegistryKeyTemp.Close();
+                RegistryKeyIDTemp.Close();
             }
             else
             {
@@ -246,9 +251,10 @@ namespace Zalvito.WinAPI
                     if (CommandlineRegistryKeyTemp.GetValue("") == null || CommandlineRegistryKeyTemp.GetValue("").ToString() != _CommandLine)
                     {
                         CommandlineRegistryKeyTemp.SetValue("", _CommandLine);
-                        CommandlineRegistryKeyTemp.Close();
                     }
+                    CommandlineRegistryKeyTemp.Close();
                 }
+                ApplicationRegistryKey.Close();
             }
         }
     }

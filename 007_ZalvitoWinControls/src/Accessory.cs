@@ -593,6 +593,9 @@ namespace Zalvito.WinControls
                 catch
                 {
                     ExtMessageBox.Show("上传失败！", "Zalvito.WinControls", ExtMesType.Error, ExtMesButtons.Ok);
+                    // The file is marked failed, so its StateChanged handler goes on with the next
+                    // waiting file.
+                    fileInfo.StopUpload();
                     // If Upload throws, the handlers are detached so this file cannot later
                     // restart the chain or move the overall progress.
                     fileInfo.StateChanged -= fileInfo_StateChanged;
@@ -758,7 +761,7 @@ namespace Zalvito.WinControls
                             return OnCreateFileUploadInfoFunc(d);
                         }
                         return OnCreateFileUploadInfo(d);
-                    }).Where(x => x != null);
+                    }).Where(x => x != null).ToList();
 
                 // If every picked file was skipped as a duplicate or dropped, the list is left
                 // unchanged and no event is raised.
@@ -768,9 +771,13 @@ namespace Zalvito.WinControls
                 }
 
                 // In single-file mode, a new pick replaces the existing file. Calling Clear here
-                // raises no FileItemsChanged event for the replaced file.
+                // raises no FileItemsChanged event for the replaced file, so it is stopped first.
                 if (!MultiUpload)
                 {
+                    foreach (var item in FileUploadInfoList)
+                    {
+                        item.StopUpload();
+                    }
                     FileUploadInfoList.Clear();
                 }
 

@@ -203,8 +203,7 @@ namespace Zalvito.WinControls
                 this.mCalendar.PreviewKeyDown -= this.OnCalendarKeyDown;
             }
 
-            this.mFTimeEditor = this.Template.FindName("PART_FStatusEditor", this) as TimeEditor;
-
+            // The same for the previous template's time editor.
             if (this.mFTimeEditor != null)
             {
                 this.mFTimeEditor.KeyDown -= this.OnFTimeEditorKeyDown;
@@ -311,6 +310,10 @@ namespace Zalvito.WinControls
                 if (xArr.Length > 1)
                 {
                     this.TimeMask = xArr[1];
+                }
+                else
+                {
+                    this.TimeMask = "";
                 }
             }
 

@@ -1,6 +1,7 @@
 namespace Zalvito.WinControls
 {
   using System;
+  using System.Linq;
   using System.Windows;
   using System.Windows.Controls;
   
@@ -113,8 +114,10 @@ namespace Zalvito.WinControls
       double width = availableSize.Width;
       // The share is truncated to whole units, so children never overrun the available width
       // through rounding. Example: 500 / 3 gives 166, which ChildMaxWidth 150 then caps to 150.
-      if (this.Children.Count != 0)
-        width = (double) (int) (width / (double) this.Children.Count);
+      // Only visible children share the width.
+      int count = this.Children.OfType<UIElement>().Count(x => x.Visibility != Visibility.Collapsed);
+      if (count != 0)
+        width = (double) (int) (width / (double) count);
       double num1 = Math.Min(width, this.ChildMaxWidth);
       // The minimum is applied after the maximum, so ChildMinWidth wins when the two limits
       // conflict.
@@ -139,8 +142,10 @@ namespace Zalvito.WinControls
     protected override Size ArrangeOverride(Size finalSize)
     {
       double width = finalSize.Width;
-      if (this.Children.Count != 0)
-        width = (double) (int) (width / (double) this.Children.Count);
+      // Only visible children share the width.
+      int count = this.Children.OfType<UIElement>().Count(x => x.Visibility != Visibility.Collapsed);
+      if (count != 0)
+        width = (double) (int) (width / (double) count);
       double num1 = Math.Min(width, this.ChildMaxWidth);
       // This repeats the width rule in MeasureOverride; the two must stay identical or children
       // are arranged at a width they were not measured for.

@@ -637,7 +637,13 @@ namespace Zalvito.WinControls
             if (this.contentPresenter != null)
                 this.contentPresenter.Children.Remove(item.ChildPresenter);
             ItemClosed?.Invoke(this, new ParamEventArgs(item));
-            if (this.Items.Count > this.SelectedIndex && this.SelectedIndex > 0)
+            // Another tab was closed: the selection stays and its index follows it. A closed
+            // selected tab passes the selection to the tab that takes its place, or the last one.
+            if (this.SelectedItem != null && this.Items.Contains(this.SelectedItem))
+            {
+                this.SelectedIndex = this.Items.IndexOf(this.SelectedItem);
+            }
+            else if (this.Items.Count > this.SelectedIndex && this.SelectedIndex >= 0)
             {
                 this.SelectedItem = this.Items[this.SelectedIndex];
             }

@@ -172,9 +172,10 @@ namespace Zalvito.WinControls
       return (object) (VisualTreeHelperExtensions.FindFirstParentByType(this, typeof (ItemsControl)) as ItemsControl);
     }
     /// <summary>
-    /// The item is looked up by Header first, then by the container itself, covering bound data and
-    /// directly added items. If neither is found, num stays -1 and both flags become false, unless
-    /// the list is empty.
+    /// The item is looked up by its container first, so equal data values each get their own
+    /// index, then by Header, then by the container itself, covering bound data and directly
+    /// added items. If none is found, num stays -1 and both flags become false, unless the list is
+    /// empty.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UpdatePosition()
@@ -183,7 +184,9 @@ namespace Zalvito.WinControls
       ItemsControl itemsControl = this.GetParentItem() as ItemsControl;
       if (itemsControl == null)
         return;
-      int num = itemsControl.Items.IndexOf(this.Header);
+      int num = itemsControl.ItemContainerGenerator.IndexFromContainer(this);
+      if (num == -1)
+        num = itemsControl.Items.IndexOf(this.Header);
       if (num == -1)
         num = itemsControl.Items.IndexOf((object) this);
       this.IsFirstItem = num == 0;

@@ -58,6 +58,10 @@ namespace Zalvito.WinControls
         /// 发送数据缓冲区
         /// </summary>
         private byte[] UploadingFileBuffer;
+        /// <summary>
+        /// 当前的上传请求，之前请求的迟到回复被忽略
+        /// </summary>
+        private HttpWebRequest UploadingRequest;
 
         /// <summary>
         /// 获取或设置执行命令
@@ -71,7 +75,7 @@ namespace Zalvito.WinControls
         /// <summary>
         /// 已经上传的长度
         /// </summary>
-        protected int UploadedLength { get; private set; }
+        protected long UploadedLength { get; private set; }
 
         /// <summary>
         /// 获取或设置文件对象
@@ -261,7 +265,7 @@ namespace Zalvito.WinControls
             // Callbacks queued from the worker thread run here on the UI thread, because the
             // dependency property may only be set on the thread that owns this object. For
             // example, 3,145,728 bytes sent of a 6,291,456-byte file gives 0.5.
-            this.UploadProgress = (double)this.UploadedLength / this.File.Length;
+            this.UploadProgress = this.File.Length == 0 ? 1 : (double)this.UploadedLength / this.File.Length;
         }
 
         /// <summary>
@@ -296,6 +300,8 @@ namespace Zalvito.WinControls
             }
             this.UploadedLength = 0;
             this.State = UploadState.Uploading;
+            // A stream left by a stopped run whose reply has not come back yet is closed first.
+            this.UploadingFileStream?.Close();
             this.UploadingFileStream = this.File.OpenRead();
             this.SendUploadRequest(0);
         }
@@ -323,9 +329,10 @@ namespace Zalvito.WinControls
             //http://url/upload?filename=’data10K.bnk’&range=’0-10’&last=’true’
             return new UriBuilder(this.UploadUri)
             {
-                Query = string.Format("filename='{0}'&range='{1}-{2}'",
-                this.ServerFileName,
+                Query = string.Format("filename='{0}'&range='{1}-{2}'&last='{3}'",
+                Uri.EscapeDataString(this.ServerFileName),
                 this.UploadedLength.ToString(),
+                (this.UploadedLength + actualSendContentLenfth).ToString(),
                 actualSendContentLenfth < this.RequestLenth ? "true" : "false")
             }.Uri;
         }
@@ -378,8 +385,10 @@ namespace Zalvito.WinControls
             }
             else
             {
-                //如果已经上传完成
-                if (this.UploadedLength == this.File.Length)
+                //如果已经上传完成: 所有字节都已发送，且最后一次读取已到文件末尾并关闭了流。
+                // An empty file, or one whose size is a multiple of RequestLenth, ends with an
+                // empty last chunk.
+                if (this.UploadedLength == this.File.Length && this.UploadingFileStream == null)
                 {
                     //关闭
                     this.State = UploadState.Uploaded;
@@ -409,6 +418,7 @@ namespace Zalvito.WinControls
                     //构造请求
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(OnCreateRequestUri(readedLength));
                     request.Method = "POST";
+                    this.UploadingRequest = request;
                     // The body is written on a thread-pool callback, so the UI thread is not
                     // blocked during network I/O.
                     request.BeginGetRequestStream(new AsyncCallback(SendBufferData), request);
@@ -424,7 +434,17 @@ namespace Zalvito.WinControls
         private void SendBufferData(IAsyncResult d)
         {
             HttpWebRequest request = (HttpWebRequest)d.AsyncState;
-            using (Stream stream = request.EndGetRequestStream(d))
+            Stream stream;
+            try
+            {
+                stream = request.EndGetRequestStream(d);
+            }
+            catch (WebException)
+            {
+                this.FailUploadRequest(request);
+                return;
+            }
+            using (stream)
             {
                 int i = 0, sendLenth = this.BufferLength;
                 do
@@ -455,9 +475,18 @@ namespace Zalvito.WinControls
         {
             string responsestring = "";
             HttpWebRequest request = (HttpWebRequest)d.AsyncState;
-            // EndGetResponse throws on a failed HTTP status or a network error. That exception is
-            // raised on the callback thread, and State is not changed here.
-            HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(d);
+            // EndGetResponse throws on a failed HTTP status or a network error; the file then
+            // fails on the UI thread.
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.EndGetResponse(d);
+            }
+            catch (WebException)
+            {
+                this.FailUploadRequest(request);
+                return;
+            }
             using (Stream responseStream = response.GetResponseStream())
             {
                 using (StreamReader read = new StreamReader(responseStream))
@@ -468,6 +497,11 @@ namespace Zalvito.WinControls
                     // is a dependency property owned by that thread.
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        // A late reply to a request that a new Upload has replaced is ignored.
+                        if (request != this.UploadingRequest)
+                        {
+                            return;
+                        }
                         //如果文件上传失败状态，则继续发送
                         if (this.State == UploadState.Fail)
                         {
@@ -489,6 +523,22 @@ namespace Zalvito.WinControls
                     }));
                 }
             }
+        }
+
+        /// <summary>
+        /// 请求失败：在UI线程把文件设为上传失败，SendUploadRequest随后关闭上传流
+        /// </summary>
+        /// <param name="request">失败的请求</param>
+        private void FailUploadRequest(HttpWebRequest request)
+        {
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (request == this.UploadingRequest)
+                {
+                    this.State = UploadState.Fail;
+                    this.SendUploadRequest(this.UploadedLength);
+                }
+            }));
         }
     }
     #endregion

@@ -102,11 +102,11 @@ namespace Zalvito.WinControls
             {
                 return;
             }
-            // A null key still installs a binding, and the converter turns it into null. The
-            // target property is then bound to null rather than returned to its default value.
+            // A null key removes the binding, so the target property returns to its default or
+            // style value.
             if (e.NewValue == null)
             {
-                BindGlobalResource(element, FrameworkElement.StyleProperty, null);
+                element.ClearValue(FrameworkElement.StyleProperty);
                 return;
             }
             // Setting a new key replaces the earlier binding on the same property, because
@@ -141,7 +141,7 @@ namespace Zalvito.WinControls
             }
             if (e.NewValue == null)
             {
-                BindGlobalResource(control, Control.BackgroundProperty, null);
+                control.ClearValue(Control.BackgroundProperty);
                 return;
             }
             BindGlobalResource(control, Control.BackgroundProperty, e.NewValue.ToString());
@@ -170,7 +170,7 @@ namespace Zalvito.WinControls
             }
             if (e.NewValue == null)
             {
-                BindGlobalResource(control, Control.ForegroundProperty, null);
+                control.ClearValue(Control.ForegroundProperty);
                 return;
             }
             BindGlobalResource(control, Control.ForegroundProperty, e.NewValue.ToString());
@@ -199,7 +199,7 @@ namespace Zalvito.WinControls
             }
             if (e.NewValue == null)
             {
-                BindGlobalResource(control, Control.BorderBrushProperty, null);
+                control.ClearValue(Control.BorderBrushProperty);
                 return;
             }
             BindGlobalResource(control, Control.BorderBrushProperty, e.NewValue.ToString());

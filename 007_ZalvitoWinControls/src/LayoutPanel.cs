@@ -126,7 +126,7 @@ namespace Zalvito.WinControls
         }
       }
       // Left and right children see the height already reduced by the top and bottom bands and
-      // consume width instead of height.
+      // consume width instead of height; their height stands beside those bands, so it adds to them.
       if (uiElementList3 != null)
       {
         foreach (UIElement element in uiElementList3)
@@ -136,7 +136,7 @@ namespace Zalvito.WinControls
           {
             size1.Width = Math.Max(0.0, size1.Width - element.DesiredSize.Width);
             size2.Width += element.DesiredSize.Width;
-            size3.Height = Math.Max(size3.Height, element.DesiredSize.Height);
+            size3.Height = Math.Max(size3.Height, size2.Height + element.DesiredSize.Height);
           }
         }
       }
@@ -149,7 +149,7 @@ namespace Zalvito.WinControls
           {
             size1.Width = Math.Max(0.0, size1.Width - element.DesiredSize.Width);
             size2.Width += element.DesiredSize.Width;
-            size3.Height = Math.Max(size3.Height, element.DesiredSize.Height);
+            size3.Height = Math.Max(size3.Height, size2.Height + element.DesiredSize.Height);
           }
         }
       }
@@ -315,14 +315,17 @@ namespace Zalvito.WinControls
       return finalSize;
     }
         
+    /// <summary>
+    /// Left and Top place a child within the panel, so, as for Dock, the parent is invalidated.
+    /// </summary>
     private static void OnLeftChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      ((UIElement) d).InvalidateMeasure();
+      (VisualTreeHelper.GetParent(d) as UIElement)?.InvalidateMeasure();
     }
 
     private static void OnTopChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      ((UIElement) d).InvalidateMeasure();
+      (VisualTreeHelper.GetParent(d) as UIElement)?.InvalidateMeasure();
     }
     
     /// <summary>

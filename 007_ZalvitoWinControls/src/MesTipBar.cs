@@ -331,12 +331,11 @@ namespace Zalvito.WinControls
                     if (m_timer == null)
                     {
                         m_timer = new DispatcherTimer();
-                        // The interval is read only when the timer is first created. Changing
-                        // AutoCloseDuration after the first auto-closing message has no effect on
-                        // this instance.
-                        m_timer.Interval = AutoCloseDuration;
                         m_timer.Tick += new EventHandler(m_timer_Tick);
                     }
+                    // The interval is read for every message, so a changed AutoCloseDuration
+                    // applies to the next one.
+                    m_timer.Interval = AutoCloseDuration;
                     m_timer.Start();
                 }
             }
@@ -348,8 +347,7 @@ namespace Zalvito.WinControls
         /// <param name="e"></param>
         private void m_timer_Tick(object sender, EventArgs e)
         {
-            // Closing runs before Stop, so Closed handlers see the timer still running. The Stop
-            // here keeps it from firing again on the next interval.
+            // closeMessageTool stops the timer, so it does not fire again on the next interval.
             closeMessageTool();
             m_timer.Stop();
         }
@@ -359,6 +357,9 @@ namespace Zalvito.WinControls
         /// </summary>
         private void closeMessageTool()
         {
+            // A pending auto-close is dropped, so a bar closed otherwise is not closed again.
+            if (m_timer != null)
+                m_timer.Stop();
             // The bar stops taking mouse input once closed, so its collapsed or fading area does
             // not swallow clicks meant for controls underneath.
             IsHitTestVisible = false;

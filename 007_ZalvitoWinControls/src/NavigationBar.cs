@@ -43,9 +43,8 @@ namespace Zalvito.WinControls
             NavigationBar navigationBar = (NavigationBar)d;
             int newSelectedIndex = (int)e.NewValue;
             int previousSelectedIndex = (int)e.OldValue;
-            // The upper bound accepts Items.Count itself; GetItemAtIndex maps that value to null,
-            // so it clears the selection like -1 does.
-            if (newSelectedIndex < -1 || newSelectedIndex > navigationBar.Items.Count)
+            // An index outside -1 to Items.Count - 1 is refused.
+            if (newSelectedIndex < -1 || newSelectedIndex >= navigationBar.Items.Count)
             {
                 // Writing the old value back re-enters this callback once with a valid value,
                 // which then resyncs SelectedItem.
@@ -185,9 +184,9 @@ namespace Zalvito.WinControls
                 AddNavigationBarItem(nbi); 
             }
 
-            // SelectedIndex may equal Items.Count here; that index would throw, and a
-            // non-NavigationBarItem entry would give a null reference.
-            if (this.SelectedIndex >= 0)
+            // SelectedIndex may equal Items.Count here after a removal; such an index selects
+            // nothing. A non-NavigationBarItem entry would give a null reference.
+            if (this.SelectedIndex >= 0 && this.SelectedIndex < this.Items.Count)
                 (this.Items[this.SelectedIndex] as NavigationBarItem).IsSelected = true;
             else
                 foreach (var item in this.Items)
@@ -263,8 +262,9 @@ namespace Zalvito.WinControls
             set
             {
                 // Clearing Items first is required because WPF throws when ItemsSource is set
-                // while Items holds directly added entries.
-                if (this.Items != null) 
+                // while Items holds directly added entries; while ItemsSource is in use, Items
+                // can't be cleared and needn't be.
+                if (this.Items != null && this.ItemsSource == null) 
                     this.Items.Clear(); 
 
                 this.ItemsSource = value;

@@ -124,7 +124,8 @@ namespace Zalvito.WinControls
 
         protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
         {
-            Value = string.IsNullOrWhiteSpace(Text) ? double.NaN : Convert.ToDouble(Text);
+            // Blank text, the null text and any text that is no number commit as NaN.
+            Value = double.TryParse(Text, out double value) ? value : double.NaN;
             base.OnLostKeyboardFocus(e);
         }
 
@@ -133,7 +134,7 @@ namespace Zalvito.WinControls
             if (e.Key == Key.Return)
             {
                 // Return commits the typed text to Value, just as losing focus does.
-                Value = string.IsNullOrWhiteSpace(Text) ? double.NaN : Convert.ToDouble(Text);
+                Value = double.TryParse(Text, out double value) ? value : double.NaN;
             }
             base.OnKeyDown(e);
         }
@@ -168,9 +169,10 @@ namespace Zalvito.WinControls
                 }
             }
 
-            // Input that is not a number, a lone minus or point, or the null text is rejected by
-            // restoring oldText and stepping the caret back over the refused character.
-            if (!Regex.IsMatch(newText, @"(^-?\d+\.?\d*|-\.?|^(NULL|" + NullText + @")$)"))
+            // Input that is not a number, a lone minus (with a point), the null text, or a number
+            // typed before or after the null text is rejected by restoring oldText and stepping
+            // the caret back over the refused character.
+            if (!Regex.IsMatch(newText, @"(^-?\d+\.?\d*$|^-\.?$|^(NULL|" + NullText + @")$|^NULL\d*\.?\d*$|^\d*\.?\d*NULL$)"))
             {
                 int caretIndex = CaretIndex;
                 Text = oldText;
@@ -181,6 +183,12 @@ namespace Zalvito.WinControls
                 return;
             }
 
+            // The null text stays as it is.
+            if (newText == NullText)
+            {
+                return;
+            }
+
             // A lone minus becomes "-0." with the "0" selected, so the next digit typed replaces
             // it.
             if (newText == "-")
@@ -188,7 +196,7 @@ namespace Zalvito.WinControls
                 Text = "-0.";
                 if (Text == "-0.")
                 {
-                    SelectionStart = 2;
+                    SelectionStart = 1;
                     SelectionLength = 1;
                 }
                 return;
@@ -205,23 +213,23 @@ namespace Zalvito.WinControls
                 return;
             }
 
+            // A number typed after or before the null text replaces it.
             if (Regex.IsMatch(newText, @"(^NULL\d*\.?\d*)"))
             {
-                Text = "NULL" + newText;
-                if (Text == "NULL" + newText)
+                Text = newText.Substring(4);
+                if (Text == newText.Substring(4))
                 {
-                    CaretIndex = 2;
+                    CaretIndex = Text.Length;
                 }
                 return;
             }
 
             if (Regex.IsMatch(newText, @"(^\d*\.?\d*NULL)"))
             {
-                Text = newText + "NULL";
-                if (Text == newText + "NULL")
+                Text = newText.Remove(newText.Length - 4);
+                if (Text == newText.Remove(newText.Length - 4))
                 {
-                    SelectionStart = newText.Length;
-                    SelectionLength = 1;
+                    CaretIndex = Text.Length;
                 }
                 return;
             }
@@ -231,10 +239,10 @@ namespace Zalvito.WinControls
             string[] strArray = newText.TrimStart('-').Split('.');
             string integerLit = "";
             strArray[0] = strArray[0].TrimStart('0');
-            // An integer part that is all zeros or empty is shown as the NULL placeholder.
+            // An integer part that is all zeros or empty is shown as 0.
             if (strArray[0] == "")
             {
-                strArray[0] = "NULL";
+                strArray[0] = "0";
             }
             // Extra integer digits are cut from the right; e.g. maxIntegerDigits 3 turns "12345"
             // into "123".
@@ -287,8 +295,9 @@ namespace Zalvito.WinControls
                 decimalLit = decimalLit.PadRight(minDecimalDigits, '0');
             }
 
+            // A typed point stays, unless the mask allows no decimal digits.
             string newValueText = integerLit;
-            if (decimalLit != "")
+            if (decimalLit != "" || (strArray.Length == 2 && maxDecimalDigits != 0))
             {
                 newValueText += "." + decimalLit;
             }
@@ -409,7 +418,7 @@ namespace Zalvito.WinControls
         /// </summary>
         private void ApplyMask()
         {
-            if (!string.IsNullOrWhiteSpace(Mask) && !Regex.IsMatch(Mask, @"(^(#+0*){0,1}0+\.{0,1}(#+0*){0,1}$|^(#+0*){1,1}$)"))
+            if (!string.IsNullOrWhiteSpace(Mask) && !Regex.IsMatch(Mask, @"(^(#+0*){0,1}0+\.{0,1}0*#*$|^(#+0*){1,1}$)"))
             {
                 throw new Exception("Invalid input mask");
             }

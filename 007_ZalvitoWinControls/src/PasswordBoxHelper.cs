@@ -72,7 +72,11 @@ namespace Zalvito.WinControls
             {
                 passwordBox.Password = (string)e.NewValue;
             }
-            passwordBox.PasswordChanged += PasswordBox_PasswordChanged;
+            // Edits flow back only while Attach is on; OnAttachChanged adds the handler otherwise.
+            if (GetAttach(passwordBox))
+            {
+                passwordBox.PasswordChanged += PasswordBox_PasswordChanged;
+            }
         }
 
         private static void OnAttachChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -180,8 +180,8 @@ namespace Zalvito.WinControls
                     this.SelectedItem = item;         
                 }
             }
-            // Assumes the template has supplied a filter box; without one this throws.
-            _filterBox.Focus();
+            // The filter box is there only once the template has been applied.
+            _filterBox?.Focus();
         }
 
         private void FilterBox_KeyDown(object sender, KeyEventArgs e)

@@ -28,8 +28,8 @@ namespace Zalvito.WinControls.Primitives
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			// Returns a Thickness from a double instead of a SelectionMode.
-			return new Thickness((double)value);
+			// Visible goes back to Extended, anything else to Single.
+			return (Visibility)value == Visibility.Visible ? SelectionMode.Extended : SelectionMode.Single;
 		}
 	}
 }
