@@ -169,7 +169,7 @@ namespace Zalvito.WinControls
                 }
             }
 
-            // Input that is not a number, a lone minus (with a point), the null text, or a number
+            // Input other than a number, a lone minus (with a point), the null text, or a number
             // typed before or after the null text is rejected by restoring oldText and stepping
             // the caret back over the refused character.
             if (!Regex.IsMatch(newText, @"(^-?\d+\.?\d*$|^-\.?$|^(NULL|" + NullText + @")$|^NULL\d*\.?\d*$|^\d*\.?\d*NULL$)"))
