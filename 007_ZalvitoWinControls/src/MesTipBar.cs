@@ -349,7 +349,6 @@ namespace Zalvito.WinControls
         {
             // closeMessageTool stops the timer, so it does not fire again on the next interval.
             closeMessageTool();
-            m_timer.Stop();
         }
 
         /// <summary>
