@@ -8,7 +8,7 @@ using Xunit;
 namespace Zalvito.Tests
 {
     /// <summary>
-    /// 001 Zalvito: settings, login history, safe files, hashing.
+    /// Zalvito: settings, login history, safe files, hashing.
     /// </summary>
     public class BaseLibraryTests : IDisposable
     {

@@ -7,7 +7,7 @@ using Zalvito.WinAPI;
 namespace Zalvito.Tests
 {
     /// <summary>
-    /// 004 models and 006 Win32 helpers that run without a window.
+    /// Zalvito.Service.Models and Zalvito.WinAPI helpers that run without a window.
     /// </summary>
     public class ModelAndWinApiTests
     {

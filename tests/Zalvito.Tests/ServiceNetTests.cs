@@ -15,7 +15,7 @@ using Zalvito.Service.Net;
 namespace Zalvito.Tests
 {
     /// <summary>
-    /// 005 Zalvito.Service.Net against an HttpListener on 127.0.0.1 that answers each request
+    /// Zalvito.Service.Net against an HttpListener on 127.0.0.1 that answers each request
     /// with the reply the test gives and keeps what it was sent.
     /// </summary>
     public class ServiceNetTests : IDisposable
