@@ -1,8 +1,3 @@
-using System.Security.Cryptography;
-using System.Timers;
-using Newtonsoft.Json;
-
-
 namespace Zalvito
 {
     public class BasicDataObject<T> where T : new()

@@ -1,5 +1,4 @@
 using System;
-using Zalvito;
 
 namespace Zalvito
 {

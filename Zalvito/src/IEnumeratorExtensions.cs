@@ -16,15 +16,15 @@ namespace Zalvito
         /// 获取
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TValue GetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        public static TValue GetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue defaultValue = default(TValue))
         {
             // Locks on the dictionary itself. This only protects the dictionary if every access
             // from other threads also goes through these WithLock methods, because plain access
             // takes no lock.
-            lock (TSource)
+            lock (source)
             {
                 TValue value;
-                if (TSource.TryGetValue(key, out value))
+                if (source.TryGetValue(key, out value))
                 {
                     return value;
                 }
@@ -35,18 +35,18 @@ namespace Zalvito
         /// 设置
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        public static void SetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue value)
         {
             // Adds the key or overwrites it under the same lock, so a duplicate key never throws.
-            lock (TSource)
+            lock (source)
             {
-                if (TSource.ContainsKey(key))
+                if (source.ContainsKey(key))
                 {
-                    TSource[key] = value;
+                    source[key] = value;
                 }
                 else
                 {
-                    TSource.Add(key, value);
+                    source.Add(key, value);
                 }
             }
         }
@@ -54,23 +54,23 @@ namespace Zalvito
         /// 删除
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool RemoveWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key)
+        public static bool RemoveWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key)
         {
             // Returns false when the key is not present.
-            lock (TSource)
+            lock (source)
             {
-                return TSource.Remove(key);
+                return source.Remove(key);
             }
         }
         /// <summary>
         /// 清空集合中的所有键和值
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ClearWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource)
+        public static void ClearWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source)
         {
-            lock (TSource)
+            lock (source)
             {
-                TSource.Clear();
+                source.Clear();
             }
         }
 
@@ -78,11 +78,11 @@ namespace Zalvito
         /// 获取
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TValue GetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        public static TValue GetValue<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue defaultValue = default(TValue))
         {
             // Takes no lock, so it is meant only for dictionaries that a single thread uses.
             TValue value;
-            if (TSource.TryGetValue(key, out value))
+            if (source.TryGetValue(key, out value))
             {
                 return value;
             }
@@ -92,29 +92,29 @@ namespace Zalvito
         /// 设置
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        public static void SetValue<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue value)
         {
             // Overwrites an existing key and adds a missing one, so a duplicate key never throws.
-            if (TSource.ContainsKey(key))
+            if (source.ContainsKey(key))
             {
-                TSource[key] = value;
+                source[key] = value;
             }
             else
             {
-                TSource.Add(key, value);
+                source.Add(key, value);
             }
         }
         /// <summary>
         /// 获取
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int? GetIntValue(this Dictionary<string, string> TSource, string key)
+        public static int? GetIntValue(this Dictionary<string, string> source, string key)
         {
             string value;
             int valueN;
             // A missing key or text that does not parse both give null. Parsing uses the current
             // culture.
-            if (TSource.TryGetValue(key, out value) && int.TryParse(value, out valueN))
+            if (source.TryGetValue(key, out value) && int.TryParse(value, out valueN))
             {
                 return valueN;
             }
@@ -124,11 +124,11 @@ namespace Zalvito
         /// 获取
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static float? GetFloatValue(this Dictionary<string, string> TSource, string key)
+        public static float? GetFloatValue(this Dictionary<string, string> source, string key)
         {
             string value;
             float valueN;
-            if (TSource.TryGetValue(key, out value) && float.TryParse(value, out valueN))
+            if (source.TryGetValue(key, out value) && float.TryParse(value, out valueN))
             {
                 return valueN;
             }
@@ -138,11 +138,11 @@ namespace Zalvito
         /// 获取
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static DateTime? GetDateTimeValue(this Dictionary<string, string> TSource, string key)
+        public static DateTime? GetDateTimeValue(this Dictionary<string, string> source, string key)
         {
             string value;
             DateTime valueN;
-            if (TSource.TryGetValue(key, out value) && DateTime.TryParse(value, out valueN))
+            if (source.TryGetValue(key, out value) && DateTime.TryParse(value, out valueN))
             {
                 return valueN;
             }

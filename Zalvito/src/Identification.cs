@@ -49,11 +49,11 @@ namespace Zalvito
                     // the rest of the value, without that bit, picks which one.
                     if ((iNum % 2) == 0)
                     {
-                        ch = (char)(0x30 + ((ushort)(iNum / 2 % 10)));
+                        ch = (char)('0' + iNum / 2 % 10);
                     }
                     else
                     {
-                        ch = (char)(0x41 + ((ushort)(iNum / 2 % 0x1a)));
+                        ch = (char)('A' + iNum / 2 % 26);
                     }
                     strValue = strValue + ch.ToString();
                 }
@@ -73,14 +73,14 @@ namespace Zalvito
                 return null;
             }
             // Allows 12.5 pixels per character, rounded up; 4 characters give a 50 by 22 image.
-            Bitmap image = new Bitmap((int)Math.Ceiling((double)(checkCode.Length * 12.5)), 22);
+            Bitmap image = new Bitmap((int)Math.Ceiling(checkCode.Length * 12.5), 22);
             Graphics g = Graphics.FromImage(image);
             try
             {
                 Random random = new Random();
                 g.Clear(Color.White);
                 // Draws 25 random silver lines as background noise before the text.
-                for (int i = 0; i < 0x19; i++)
+                for (int i = 0; i < 25; i++)
                 {
                     int x1 = random.Next(image.Width);
                     int x2 = random.Next(image.Width);

@@ -43,10 +43,8 @@ namespace Zalvito
                     if (!string.IsNullOrWhiteSpace(xmlText))
                     {
                         // The stored value is Base64 of UTF-8 XML text, as SaveLoginFormHistory
-                        // writes it. Converting each byte to byte again leaves the array
-                        // unchanged.
-                        var userLgFormsBytes = System.Convert.FromBase64String(xmlText).Select(x => System.Convert.ToByte(x)).ToArray();
-                        var xe = XElement.Parse(System.Text.Encoding.UTF8.GetString(userLgFormsBytes));
+                        // writes it.
+                        var xe = XElement.Parse(System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(xmlText)));
                         foreach (var xeItem in xe.Elements(nXYdefqsw8Am6uFlil.UuC3Dekl6GON997Zri.beamYaPgPG(802)))
                         {
                             LoginFormInfo lgForm = new LoginFormInfo();

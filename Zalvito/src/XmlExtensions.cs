@@ -13,16 +13,15 @@ namespace Zalvito
         public static int? GetAttributeIntValue(this XElement target, string xAttributeName)
         {
             XAttribute xAttribute = target.Attribute(xAttributeName);
-            bool flag = xAttribute == null;
             int? result;
-            if (flag)
+            if (xAttribute == null)
             {
                 result = null;
             }
             else
             {
                 // Convert.ToInt32 also throws on overflow beyond Int32 range.
-                result = new int?(Convert.ToInt32(xAttribute.Value));
+                result = Convert.ToInt32(xAttribute.Value);
             }
             return result;
         }
@@ -30,16 +29,15 @@ namespace Zalvito
         public static float? GetAttributeFloatValue(this XElement target, string xAttributeName)
         {
             XAttribute xAttribute = target.Attribute(xAttributeName);
-            bool flag = xAttribute == null;
             float? result;
-            if (flag)
+            if (xAttribute == null)
             {
                 result = null;
             }
             else
             {
                 // Parsed with the invariant culture, the form XML writes numbers in.
-                result = new float?(Convert.ToSingle(xAttribute.Value, CultureInfo.InvariantCulture));
+                result = Convert.ToSingle(xAttribute.Value, CultureInfo.InvariantCulture);
             }
             return result;
         }
@@ -47,16 +45,15 @@ namespace Zalvito
         public static DateTime? GetAttributeDateTimeValue(this XElement target, string xAttributeName)
         {
             XAttribute xAttribute = target.Attribute(xAttributeName);
-            bool flag = xAttribute == null;
             DateTime? result;
-            if (flag)
+            if (xAttribute == null)
             {
                 result = null;
             }
             else
             {
                 // Parsed with current culture; unparseable text throws.
-                result = new DateTime?(Convert.ToDateTime(xAttribute.Value));
+                result = Convert.ToDateTime(xAttribute.Value);
             }
             return result;
         }
