@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Net
 {

@@ -35,7 +35,7 @@ namespace Zalvito.Service.Net
         /// <summary>
         /// 结果对象
         /// </summary>
-        public ActionResponse(string code, string msg, int msgType = 0)
+        public ActionResponse(string code, string msg, int msgType = ResponseMsgType.NormalTip)
         {
             Code = code;
             Msg = msg;

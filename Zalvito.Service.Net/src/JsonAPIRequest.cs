@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Net;
-using Zalvito.Service;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -13,7 +13,7 @@ namespace Zalvito.Service.Net
         /// <param name="code">响应状态码</param>
         /// <param name="msg">响应消息</param>
         /// <param name="msgType">消息类型，0:文本,10:图片,20:图文,30:文件,40:视频,50:音频,60:富媒体</param>
-        public XmlResponse(string code, string msg, int msgType = 0)
+        public XmlResponse(string code, string msg, int msgType = ResponseMsgType.NormalTip)
             : this(code, msg, msgType, null) { }
         /// <summary>
         /// 构造函数
