@@ -1,7 +1,5 @@
 using System;
 using System.Reflection;
-using System.IO;
-using System.Windows;
 using System.Diagnostics;
 using System.Collections.Generic;
 using static System.Net.NetworkInformation.NetworkInterface;
@@ -117,7 +115,7 @@ namespace Zalvito.WinAPI
                             }
                             else if(mediaSubType == 2)
                             {
-                                virt = n.GetPhysicalAddress().GetAddressBytes().Select(x => x.ToString("X2")).ToSplitString("-"); ;
+                                virt = n.GetPhysicalAddress().GetAddressBytes().Select(x => x.ToString("X2")).ToSplitString("-");
                             }
                         }
                         rk.Close();
@@ -184,7 +182,6 @@ namespace Zalvito.WinAPI
                 {
                     //判断是否为物理网卡
                     string pnpInstanceID = rk.GetValue("PnpInstanceID", String.Empty).ToString();
-                    int mediaSubType = Convert.ToInt32(rk.GetValue("MediaSubType", 0));
                     if (pnpInstanceID.Length > 3 &&
                         pnpInstanceID.Substring(0, 3) == "PCI")
                     {

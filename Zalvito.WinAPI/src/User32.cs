@@ -59,7 +59,7 @@ namespace Zalvito.WinAPI
         public static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint lpdwProcessId);
 
         [DllImport("user32")]
-        public static extern int EnumWindows(CallBack x, int y);
+        public static extern int EnumWindows(CallBack lpEnumFunc, int lParam);
 
         [DllImport("user32")]
         public static extern int GetParent(IntPtr hWnd);
