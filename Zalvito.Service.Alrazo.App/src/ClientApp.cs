@@ -317,17 +317,17 @@ namespace Zalvito.Service.Alrazo.App
         /// <summary>
         /// 显示服务器返回的提示消息，消息类型：-1:无操作 0:文本提示 1:提示对话框
         /// </summary>
-        public virtual void ShowServiceMessage(string msg, int responseMsgType = 0)
+        public virtual void ShowServiceMessage(string msg, int responseMsgType = ResponseMsgType.NormalTip)
         {
             // -1 suppresses the message, 0 shows a tooltip, and any other value shows a dialog.
             // BeginInvoke moves the work to the UI thread and returns without waiting, since
             // results may arrive on other threads.
-            if (responseMsgType == -1)
+            if (responseMsgType == ResponseMsgType.NoTip)
             {
                 return;
             }
 
-            if (responseMsgType == 0)
+            if (responseMsgType == ResponseMsgType.NormalTip)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -361,7 +361,6 @@ namespace Zalvito.Service.Alrazo.App
             var queryParams = new JObject()
             {
                 ["api"] = "ZalvitoClientApp.KnockService",
-                ["appcode"] = ClientApp.Current.AppInfo.AppCode,
                 ["appcode"] = ClientApp.Current.AppInfo.AppCode,
                 ["appType"] = ClientApp.Current.AppInfo.AppType,
                 ["appVersion"] = ClientApp.Current.AppInfo.AppVersion.ToString(),
@@ -398,24 +397,24 @@ namespace Zalvito.Service.Alrazo.App
         /// <summary>
         /// 处理服务端异步请求完成后的结果
         /// </summary>
-        /// <param name="o">服务端异步响应（ExecuteRequestCompletedResult）结果</param>
-        /// <param name="x">更多的自定义处理方法</param>
-        private void HandleServiceAsyncRequestResult(ExecuteRequestCompletedResult o, Action<JsonAPIResult> x)
+        /// <param name="result">服务端异步响应（ExecuteRequestCompletedResult）结果</param>
+        /// <param name="requestCompletedCallback">更多的自定义处理方法</param>
+        private void HandleServiceAsyncRequestResult(ExecuteRequestCompletedResult result, Action<JsonAPIResult> requestCompletedCallback)
         {
             //处理无法连接服务端的情况
-            if (o.Error != null)
+            if (result.Error != null)
             {
                 // Connection failures appear as a tooltip, and the callback then receives null, so
                 // callbacks must accept a null result.
-                ClientApp.Current.ShowServiceMessage(o.Error.Message, 0);
+                ClientApp.Current.ShowServiceMessage(result.Error.Message, ResponseMsgType.NormalTip);
 
-                x?.Invoke(null);
+                requestCompletedCallback?.Invoke(null);
 
                 return;
             }
 
             //处理响应为业务逻辑错误的情况
-            var jsonApiRes = o.Result;
+            var jsonApiRes = result.Result;
             // A non-empty Msg is shown whatever the Code is, including on success.
             if (!string.IsNullOrWhiteSpace(jsonApiRes.Msg))
             {
@@ -436,7 +435,7 @@ namespace Zalvito.Service.Alrazo.App
             }
 
             //用户自定义方法
-            x?.Invoke(jsonApiRes);
+            requestCompletedCallback?.Invoke(jsonApiRes);
         }
         #endregion
 
