@@ -34,7 +34,7 @@ namespace Zalvito.Service.Alrazo.App
 			this.InitializeComponent();
 
 			this.Run_AppName.Text = ClientApp.Current.AppInfo.AppName;
-			this.run_AppVision.Text = ClientApp.Current.AppInfo.AppVersion.ToString();
+			this.run_AppVersion.Text = ClientApp.Current.AppInfo.AppVersion.ToString();
 			this.run_AppStore.Text = ClientApp.Current.AppInfo.AppStore;
 			this.run_CompanyName.Text = ClientApp.Current.AppInfo.CompanyName;
 

@@ -1,5 +1,5 @@
 // Stand-in: the code hides its own strings behind stringify_token, whose values are not part of
-// the first commit. Nothing is decoded here: each member holds its own name as a placeholder, so
+// this code. Nothing is decoded here: each member holds its own name as a placeholder, so
 // the knock reply and the BootAuth request must use these names as their keys.
 namespace Zalvito.Service.Alrazo.App
 {
