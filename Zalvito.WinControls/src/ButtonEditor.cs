@@ -46,7 +46,7 @@ namespace Zalvito.WinControls
         public object ExtendButtonContent
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return (object)GetValue(ExtendButtonContentProperty); }
+            get { return GetValue(ExtendButtonContentProperty); }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { SetValue(ExtendButtonContentProperty, value); }
         }
@@ -55,7 +55,7 @@ namespace Zalvito.WinControls
         public object ExtendButtonToolTip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return (object)GetValue(ExtendButtonToolTipProperty); }
+            get { return GetValue(ExtendButtonToolTipProperty); }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { SetValue(ExtendButtonToolTipProperty, value); }
         }

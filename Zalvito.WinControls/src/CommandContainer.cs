@@ -30,7 +30,7 @@ namespace Zalvito.WinControls
         public static readonly DependencyProperty CommandControlProperty;
         public object CommandControl
         {
-            get { return (object)GetValue(CommandControlProperty); }
+            get { return GetValue(CommandControlProperty); }
             set { SetValue(CommandControlProperty, value); }
         }
         /// <summary>

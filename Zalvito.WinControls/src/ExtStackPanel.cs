@@ -23,11 +23,9 @@ namespace Zalvito.WinControls
       set { this.SetValue(ExtStackPanel.ChildMinWidthProperty, value); }
     }
 
-    private EventHandler<ParamEventArgs> needScrollViewerChanged;
-
-    public static readonly DependencyProperty ChildMaxWidthProperty = DependencyProperty.Register("ChildMaxWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata((object) 150.0, ExtStackPanel.OnChildMaxWidthChanged));
-    public static readonly DependencyProperty ChildMinWidthProperty = DependencyProperty.Register("ChildMinWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata((object) 100.0, ExtStackPanel.OnChildMinWidthChanged));
-    private static readonly DependencyPropertyKey NeedScrollViewerPropertyKey = DependencyProperty.RegisterReadOnly("NeedScrollViewer", typeof (bool), typeof (ExtStackPanel), new PropertyMetadata((object) false, ExtStackPanel.OnNeedScrollViewerChanged));
+    public static readonly DependencyProperty ChildMaxWidthProperty = DependencyProperty.Register("ChildMaxWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata(150.0, ExtStackPanel.OnChildMaxWidthChanged));
+    public static readonly DependencyProperty ChildMinWidthProperty = DependencyProperty.Register("ChildMinWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata(100.0, ExtStackPanel.OnChildMinWidthChanged));
+    private static readonly DependencyPropertyKey NeedScrollViewerPropertyKey = DependencyProperty.RegisterReadOnly("NeedScrollViewer", typeof (bool), typeof (ExtStackPanel), new PropertyMetadata(false, ExtStackPanel.OnNeedScrollViewerChanged));
 
     public bool NeedScrollViewer
     {
@@ -37,37 +35,7 @@ namespace Zalvito.WinControls
     
     public static readonly DependencyProperty NeedScrollViewerProperty = ExtStackPanel.NeedScrollViewerPropertyKey.DependencyProperty;
 
-    /// <summary>
-    /// The add and remove accessors swap the delegate with CompareExchange and retry until no other
-    /// thread changed it in between.
-    /// </summary>
-    public event EventHandler<ParamEventArgs> NeedScrollViewerChanged
-    {
-      add
-      {
-        EventHandler<ParamEventArgs> eventHandler1 = this.needScrollViewerChanged;
-        EventHandler<ParamEventArgs> eventHandler2;
-        do
-        {
-          eventHandler2 = eventHandler1;
-          EventHandler<ParamEventArgs> eventHandler3 = (EventHandler<ParamEventArgs>) Delegate.Combine((Delegate) eventHandler2, (Delegate) value);
-          eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler<ParamEventArgs>>(ref this.needScrollViewerChanged, eventHandler3, eventHandler2);
-        }
-        while (eventHandler1 != eventHandler2);
-      }
-      remove
-      {
-        EventHandler<ParamEventArgs> eventHandler1 = this.needScrollViewerChanged;
-        EventHandler<ParamEventArgs> eventHandler2;
-        do
-        {
-          eventHandler2 = eventHandler1;
-          EventHandler<ParamEventArgs> eventHandler3 = (EventHandler<ParamEventArgs>) Delegate.Remove((Delegate) eventHandler2, (Delegate) value);
-          eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler<ParamEventArgs>>(ref this.needScrollViewerChanged, eventHandler3, eventHandler2);
-        }
-        while (eventHandler1 != eventHandler2);
-      }
-    }
+    public event EventHandler<ParamEventArgs> NeedScrollViewerChanged;
 
     public double ExtendWidth
     {
@@ -75,39 +43,11 @@ namespace Zalvito.WinControls
       private set { this.SetValue(ExtStackPanel.ExtendWidthPropertyKey, value); }
     }
     
-    private EventHandler<ParamEventArgs> extendWidthChanged;
-
-    private static readonly DependencyPropertyKey ExtendWidthPropertyKey = DependencyProperty.RegisterReadOnly("ExtendWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata((object) 0.0, ExtStackPanel.OnExtendWidthChanged));
+    private static readonly DependencyPropertyKey ExtendWidthPropertyKey = DependencyProperty.RegisterReadOnly("ExtendWidth", typeof (double), typeof (ExtStackPanel), new PropertyMetadata(0.0, ExtStackPanel.OnExtendWidthChanged));
 
     public static readonly DependencyProperty ExtendWidthProperty = ExtStackPanel.ExtendWidthPropertyKey.DependencyProperty;
     
-    public event EventHandler<ParamEventArgs> ExtendWidthChanged
-    {
-      add
-      {
-        EventHandler<ParamEventArgs> eventHandler1 = this.extendWidthChanged;
-        EventHandler<ParamEventArgs> eventHandler2;
-        do
-        {
-          eventHandler2 = eventHandler1;
-          EventHandler<ParamEventArgs> eventHandler3 = (EventHandler<ParamEventArgs>) Delegate.Combine((Delegate) eventHandler2, (Delegate) value);
-          eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler<ParamEventArgs>>(ref this.extendWidthChanged, eventHandler3, eventHandler2);
-        }
-        while (eventHandler1 != eventHandler2);
-      }
-      remove
-      {
-        EventHandler<ParamEventArgs> eventHandler1 = this.extendWidthChanged;
-        EventHandler<ParamEventArgs> eventHandler2;
-        do
-        {
-          eventHandler2 = eventHandler1;
-          EventHandler<ParamEventArgs> eventHandler3 = (EventHandler<ParamEventArgs>) Delegate.Remove((Delegate) eventHandler2, (Delegate) value);
-          eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler<ParamEventArgs>>(ref this.extendWidthChanged, eventHandler3, eventHandler2);
-        }
-        while (eventHandler1 != eventHandler2);
-      }
-    }
+    public event EventHandler<ParamEventArgs> ExtendWidthChanged;
 
     protected override Size MeasureOverride(Size availableSize)
     {
@@ -117,26 +57,24 @@ namespace Zalvito.WinControls
       // Only visible children share the width.
       int count = this.Children.OfType<UIElement>().Count(x => x.Visibility != Visibility.Collapsed);
       if (count != 0)
-        width = (double) (int) (width / (double) count);
-      double num1 = Math.Min(width, this.ChildMaxWidth);
+        width = (int) (width / count);
+      double cappedWidth = Math.Min(width, this.ChildMaxWidth);
       // The minimum is applied after the maximum, so ChildMinWidth wins when the two limits
       // conflict.
-      double num2 = Math.Max(num1, this.ChildMinWidth);
-      Size availableSize1 = new Size(num2, availableSize.Height);
-      double val1 = 0.0;
-      double val2 = 0.0;
+      double childWidth = Math.Max(cappedWidth, this.ChildMinWidth);
+      Size childSize = new Size(childWidth, availableSize.Height);
+      double maxHeight = 0.0;
       foreach (UIElement child in this.Children)
       {
         if (child.Visibility != Visibility.Collapsed)
         {
-          child.Measure(availableSize1);
-          val1 += child.DesiredSize.Width;
-          val2 = Math.Max(val2, child.DesiredSize.Height);
+          child.Measure(childSize);
+          maxHeight = Math.Max(maxHeight, child.DesiredSize.Height);
         }
       }
       // The panel always claims the full available width, whatever the children want, and is as
       // tall as its tallest visible child.
-      return new Size(availableSize.Width, val2);
+      return new Size(availableSize.Width, maxHeight);
     }
 
     protected override Size ArrangeOverride(Size finalSize)
@@ -145,31 +83,29 @@ namespace Zalvito.WinControls
       // Only visible children share the width.
       int count = this.Children.OfType<UIElement>().Count(x => x.Visibility != Visibility.Collapsed);
       if (count != 0)
-        width = (double) (int) (width / (double) count);
-      double num1 = Math.Min(width, this.ChildMaxWidth);
+        width = (int) (width / count);
+      double cappedWidth = Math.Min(width, this.ChildMaxWidth);
       // This repeats the width rule in MeasureOverride; the two must stay identical or children
       // are arranged at a width they were not measured for.
-      double width1 = Math.Max(num1, this.ChildMinWidth);
-      double num2 = 0.0;
-      double val1 = 0.0;
+      double childWidth = Math.Max(cappedWidth, this.ChildMinWidth);
+      double left = 0.0;
       foreach (UIElement child in this.Children)
       {
         if (child.Visibility != Visibility.Collapsed)
         {
           // Each child is given the shared width, not its desired width, so all visible children
           // come out equally wide.
-          Rect finalRect = new Rect(num2, 0.0, width1, finalSize.Height);
+          Rect finalRect = new Rect(left, 0.0, childWidth, finalSize.Height);
           child.Arrange(finalRect);
-          num2 += finalRect.Width;
-          val1 = Math.Max(val1, child.DesiredSize.Height);
+          left += finalRect.Width;
         }
       }
       // ExtendWidth is the sum of the visible child slots and can be more than finalSize.Width
       // when the minimum forces overflow.
-      this.ExtendWidth = num2;
+      this.ExtendWidth = left;
       // Scrolling is flagged whenever the width sits at the minimum, including the exact case
       // where children still fit.
-      this.NeedScrollViewer = width1 <= this.ChildMinWidth;
+      this.NeedScrollViewer = childWidth <= this.ChildMinWidth;
       return finalSize;
     }
     
@@ -186,10 +122,10 @@ namespace Zalvito.WinControls
     private static void OnNeedScrollViewerChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       ExtStackPanel extStackPanel = d as ExtStackPanel;
-      if (extStackPanel.needScrollViewerChanged == null)
+      if (extStackPanel.NeedScrollViewerChanged == null)
         return;
       // The handler receives the new value as the only element of the event's parameter array.
-      extStackPanel.needScrollViewerChanged((object) extStackPanel, new ParamEventArgs(new object[1]
+      extStackPanel.NeedScrollViewerChanged(extStackPanel, new ParamEventArgs(new object[1]
       {
         e.NewValue
       }));
@@ -198,11 +134,11 @@ namespace Zalvito.WinControls
     private static void OnExtendWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       ExtStackPanel extStackPanel = d as ExtStackPanel;
-      if (extStackPanel.extendWidthChanged == null)
+      if (extStackPanel.ExtendWidthChanged == null)
         return;
       // The handler receives the new ExtendWidth as the only element of the event's parameter
       // array, and only when the value actually changed.
-      extStackPanel.extendWidthChanged((object) extStackPanel, new ParamEventArgs(new object[1]
+      extStackPanel.ExtendWidthChanged(extStackPanel, new ParamEventArgs(new object[1]
       {
         e.NewValue
       }));

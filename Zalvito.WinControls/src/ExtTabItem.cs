@@ -27,14 +27,14 @@ namespace Zalvito.WinControls
     /// </summary>
     static ExtTabItem()
     {
-      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTabItem), new FrameworkPropertyMetadata((object) typeof (ExtTabItem)));
-      ExtTabItem.ChildProperty = DependencyProperty.Register("Child", typeof (UIElement), typeof (ExtTabItem), new PropertyMetadata((object) null, new PropertyChangedCallback(ExtTabItem.OnChildPropertyChanged)));
+      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTabItem), new FrameworkPropertyMetadata(typeof (ExtTabItem)));
+      ExtTabItem.ChildProperty = DependencyProperty.Register("Child", typeof (UIElement), typeof (ExtTabItem), new PropertyMetadata(null, new PropertyChangedCallback(ExtTabItem.OnChildPropertyChanged)));
       // Private, so only this class can replace the presenter; templates can still bind to it.
       ExtTabItem.ChildPresenterProperty = DependencyProperty.Register("ChildPresenter", typeof (Grid), typeof (ExtTabItem));
-      ExtTabItem.IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof (bool), typeof (ExtTabItem), new PropertyMetadata((object) false, new PropertyChangedCallback(ExtTabItem.OnIsSelectedPropertyChanged)));
+      ExtTabItem.IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof (bool), typeof (ExtTabItem), new PropertyMetadata(false, new PropertyChangedCallback(ExtTabItem.OnIsSelectedPropertyChanged)));
       ExtTabItem.HeaderProperty = DependencyProperty.Register("Header", typeof (object), typeof (ExtTabItem));
       ExtTabItem.HeaderTemplateProperty = DependencyProperty.Register("HeaderTemplate", typeof (DataTemplate), typeof (ExtTabItem));
-      ExtTabItem.CloseButtonVisibilityProperty = DependencyProperty.Register("CloseButtonVisibility", typeof (Visibility), typeof (ExtTabItem), new PropertyMetadata((object) Visibility.Collapsed, new PropertyChangedCallback(ExtTabItem.CloseButtonVisibilityPropertyChanged)));
+      ExtTabItem.CloseButtonVisibilityProperty = DependencyProperty.Register("CloseButtonVisibility", typeof (Visibility), typeof (ExtTabItem), new PropertyMetadata(Visibility.Collapsed, new PropertyChangedCallback(ExtTabItem.CloseButtonVisibilityPropertyChanged)));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ExtTabItem()
@@ -80,7 +80,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       set
       {
-        this.SetValue(ExtTabItem.ChildProperty, (object) value);
+        this.SetValue(ExtTabItem.ChildProperty, value);
       }
     }
     internal Grid ChildPresenter
@@ -93,7 +93,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       private set
       {
-        this.SetValue(ExtTabItem.ChildPresenterProperty, (object) value);
+        this.SetValue(ExtTabItem.ChildPresenterProperty, value);
       }
     }
     public bool IsSelected
@@ -106,7 +106,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       set
       {
-        this.SetValue(ExtTabItem.IsSelectedProperty, (object) value);
+        this.SetValue(ExtTabItem.IsSelectedProperty, value);
       }
     }
     public object Header
@@ -132,7 +132,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       set
       {
-        this.SetValue(ExtTabItem.HeaderTemplateProperty, (object) value);
+        this.SetValue(ExtTabItem.HeaderTemplateProperty, value);
       }
     }
     public Visibility CloseButtonVisibility
@@ -145,7 +145,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       set
       {
-        this.SetValue(ExtTabItem.CloseButtonVisibilityProperty, (object) value);
+        this.SetValue(ExtTabItem.CloseButtonVisibilityProperty, value);
       }
     }
     /// <summary>
@@ -158,7 +158,7 @@ namespace Zalvito.WinControls
       {
         if (this.mCloseCommand == null)
         {
-          this.mCloseCommand = (ICommand) new ActionCommand(new Action<object>(this.Close), null);
+          this.mCloseCommand = new ActionCommand(new Action<object>(this.Close), null);
         }
         return this.mCloseCommand;
       }
@@ -175,10 +175,10 @@ namespace Zalvito.WinControls
     protected virtual void OnClosing(CancelEventArgs e)
     {
       if (this.RequestClosing != null)
-        this.RequestClosing((object) this, e);
+        this.RequestClosing(this, e);
       if (e.Cancel || this.RequestClosed == null)
         return;
-      this.RequestClosed((object) this, new EventArgs());
+      this.RequestClosed(this, new EventArgs());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void Close(object d)
@@ -202,14 +202,14 @@ namespace Zalvito.WinControls
     {
       if (this.ChildChanged == null)
         return;
-      this.ChildChanged((object) this, e);
+      this.ChildChanged(this, e);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected virtual void OnIsSelectedChanged(DependencyPropertyChangedEventArgs e)
     {
       if (this.IsSelectedChanged == null)
         return;
-      this.IsSelectedChanged((object) this, e);
+      this.IsSelectedChanged(this, e);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnApplyTemplate()

@@ -14,7 +14,7 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     static ExtTreeView()
     {
-      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTreeView), new FrameworkPropertyMetadata((object) typeof (ExtTreeView)));
+      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTreeView), new FrameworkPropertyMetadata(typeof (ExtTreeView)));
     }
     /// <summary>
     /// Generated containers are ExtTreeViewItem, so the first level gets Depth and position
@@ -23,7 +23,7 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override DependencyObject GetContainerForItemOverride()
     {
-      return (DependencyObject) new ExtTreeViewItem();
+      return new ExtTreeViewItem();
     }
   }
   /// <summary>
@@ -39,15 +39,15 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     static ExtTreeViewItem()
     {
-      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTreeViewItem), new FrameworkPropertyMetadata((object) typeof (ExtTreeViewItem)));
-      ExtTreeViewItem.IsFirstItemPropertyKey = DependencyProperty.RegisterReadOnly("IsFirstItem", typeof (bool), typeof (ExtTreeViewItem), new PropertyMetadata((object) false));
-      ExtTreeViewItem.IsLastItemPropertyKey = DependencyProperty.RegisterReadOnly("IsLastItem", typeof (bool), typeof (ExtTreeViewItem), new PropertyMetadata((object) false));
-      ExtTreeViewItem.DepthPropertyKey = DependencyProperty.RegisterReadOnly("Depth", typeof (int), typeof (ExtTreeViewItem), new PropertyMetadata((object) 0));
+      DefaultStyleKeyProperty.OverrideMetadata(typeof (ExtTreeViewItem), new FrameworkPropertyMetadata(typeof (ExtTreeViewItem)));
+      ExtTreeViewItem.IsFirstItemPropertyKey = DependencyProperty.RegisterReadOnly("IsFirstItem", typeof (bool), typeof (ExtTreeViewItem), new PropertyMetadata(false));
+      ExtTreeViewItem.IsLastItemPropertyKey = DependencyProperty.RegisterReadOnly("IsLastItem", typeof (bool), typeof (ExtTreeViewItem), new PropertyMetadata(false));
+      ExtTreeViewItem.DepthPropertyKey = DependencyProperty.RegisterReadOnly("Depth", typeof (int), typeof (ExtTreeViewItem), new PropertyMetadata(0));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ExtTreeViewItem()
     {
-      this.DefaultStyleKey = (object) typeof (ExtTreeViewItem);
+      this.DefaultStyleKey = typeof (ExtTreeViewItem);
       this.Loaded += new RoutedEventHandler(this.OnItemLoaded);
       this.Unloaded += new RoutedEventHandler(this.OnItemUnloaded);
     }
@@ -61,7 +61,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       private set
       {
-        this.SetValue(ExtTreeViewItem.DepthPropertyKey, (object) value);
+        this.SetValue(ExtTreeViewItem.DepthPropertyKey, value);
       }
     }
     public bool IsFirstItem
@@ -74,7 +74,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       private set
       {
-        this.SetValue(ExtTreeViewItem.IsFirstItemPropertyKey, (object) value);
+        this.SetValue(ExtTreeViewItem.IsFirstItemPropertyKey, value);
       }
     }
     public bool IsLastItem
@@ -87,7 +87,7 @@ namespace Zalvito.WinControls
       [MethodImpl(MethodImplOptions.NoInlining)]
       private set
       {
-        this.SetValue(ExtTreeViewItem.IsLastItemPropertyKey, (object) value);
+        this.SetValue(ExtTreeViewItem.IsLastItemPropertyKey, value);
       }
     }
     /// <summary>
@@ -96,7 +96,7 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override DependencyObject GetContainerForItemOverride()
     {
-      return (DependencyObject) new ExtTreeViewItem();
+      return new ExtTreeViewItem();
     }
     /// <summary>
     /// Templates may be reapplied; the old border's handler is removed first so clicks do not
@@ -108,12 +108,12 @@ namespace Zalvito.WinControls
       base.OnApplyTemplate();
       if (this.mBorder != null)
         this.mBorder.MouseLeftButtonDown -= new MouseButtonEventHandler(this.OnBorderMouseLeftButtonDown);
-      this.mBorder = this.Template.FindName("PART_BORDER", (FrameworkElement) this) as UIElement;
+      this.mBorder = this.Template.FindName("PART_BORDER", this) as UIElement;
       if (this.mBorder == null)
         return;
       // handledEventsToo is true, so the toggle still runs when an inner element has already
       // marked the click handled.
-      this.mBorder.AddHandler(UIElement.MouseLeftButtonDownEvent, (Delegate) new MouseButtonEventHandler(this.OnBorderMouseLeftButtonDown), true);
+      this.mBorder.AddHandler(UIElement.MouseLeftButtonDownEvent, new MouseButtonEventHandler(this.OnBorderMouseLeftButtonDown), true);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnBorderMouseLeftButtonDown(object d, MouseButtonEventArgs e)
@@ -127,7 +127,7 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnItemLoaded(object d, RoutedEventArgs e)
     {
-      this.Dispatcher.BeginInvoke((Delegate) new Action(this.UpdatePosition), new object[0]);
+      this.Dispatcher.BeginInvoke(new Action(this.UpdatePosition), new object[0]);
     }
     /// <summary>
     /// Resets to defaults so a detached item does not keep a stale position.
@@ -148,17 +148,17 @@ namespace Zalvito.WinControls
     {
       if (!this.IsLoaded)
         return 0;
-      int num = 0;
+      int depth = 0;
       TreeViewItem treeViewItem = this.GetParentItem() as TreeViewItem;
       while (treeViewItem != null)
       {
-        ++num;
+        ++depth;
         if (treeViewItem is ExtTreeViewItem)
           treeViewItem = (treeViewItem as ExtTreeViewItem).GetParentItem() as TreeViewItem;
         else
           treeViewItem = treeViewItem.Parent as TreeViewItem;
       }
-      return num;
+      return depth;
     }
     /// <summary>
     /// Logical parent first; generated containers may have none, so the nearest visual ItemsControl
@@ -168,13 +168,13 @@ namespace Zalvito.WinControls
     private object GetParentItem()
     {
       if (this.Parent != null)
-        return (object) this.Parent;
-      return (object) (VisualTreeHelperExtensions.FindFirstParentByType(this, typeof (ItemsControl)) as ItemsControl);
+        return this.Parent;
+      return VisualTreeHelperExtensions.FindFirstParentByType(this, typeof (ItemsControl)) as ItemsControl;
     }
     /// <summary>
     /// The item is looked up by its container first, so equal data values each get their own
     /// index, then by Header, then by the container itself, covering bound data and directly
-    /// added items. If none is found, num stays -1 and both flags become false, unless the list is
+    /// added items. If none is found, index stays -1 and both flags become false, unless the list is
     /// empty.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -184,13 +184,13 @@ namespace Zalvito.WinControls
       ItemsControl itemsControl = this.GetParentItem() as ItemsControl;
       if (itemsControl == null)
         return;
-      int num = itemsControl.ItemContainerGenerator.IndexFromContainer(this);
-      if (num == -1)
-        num = itemsControl.Items.IndexOf(this.Header);
-      if (num == -1)
-        num = itemsControl.Items.IndexOf((object) this);
-      this.IsFirstItem = num == 0;
-      this.IsLastItem = num == itemsControl.Items.Count - 1;
+      int index = itemsControl.ItemContainerGenerator.IndexFromContainer(this);
+      if (index == -1)
+        index = itemsControl.Items.IndexOf(this.Header);
+      if (index == -1)
+        index = itemsControl.Items.IndexOf(this);
+      this.IsFirstItem = index == 0;
+      this.IsLastItem = index == itemsControl.Items.Count - 1;
     }
   }
 }

@@ -24,14 +24,14 @@ namespace Zalvito.WinControls
 
     public static double GetTop(UIElement element)
     {
-      if (element == (UIElement) null)
+      if (element == null)
         throw new ArgumentNullException("element");
       return (double) element.GetValue(LayoutPanel.TopProperty);
     }
 
     public static void SetTop(UIElement element, double top)
     {
-      if (element == (UIElement) null)
+      if (element == null)
         throw new ArgumentNullException("element");
       element.SetValue(LayoutPanel.TopProperty, top);
     }
@@ -48,155 +48,155 @@ namespace Zalvito.WinControls
     
     protected override Size MeasureOverride(Size availableSize)
     {
-      Size size1 = availableSize;
-      Size size2 = new Size(0.0, 0.0);
-      Size size3 = new Size(0.0, 0.0);
-      List<UIElement> uiElementList1 = (List<UIElement>) null;
-      List<UIElement> uiElementList2 = (List<UIElement>) null;
-      List<UIElement> uiElementList3 = (List<UIElement>) null;
-      List<UIElement> uiElementList4 = (List<UIElement>) null;
-      List<UIElement> uiElementList5 = (List<UIElement>) null;
-      List<UIElement> uiElementList6 = (List<UIElement>) null;
+      Size remainingSize = availableSize;
+      Size dockedSize = new Size(0.0, 0.0);
+      Size extentSize = new Size(0.0, 0.0);
+      List<UIElement> topChildren = null;
+      List<UIElement> bottomChildren = null;
+      List<UIElement> leftChildren = null;
+      List<UIElement> rightChildren = null;
+      List<UIElement> fillChildren = null;
+      List<UIElement> absoluteChildren = null;
       foreach (UIElement element in this.Children)
       {
         switch (LayoutPanel.GetDock(element))
         {
           case LayoutDock.Top:
-            if (uiElementList1 == null)
-              uiElementList1 = new List<UIElement>();
-            uiElementList1.Add(element);
+            if (topChildren == null)
+              topChildren = new List<UIElement>();
+            topChildren.Add(element);
             continue;
           case LayoutDock.Bottom:
-            if (uiElementList2 == null)
-              uiElementList2 = new List<UIElement>();
-            uiElementList2.Add(element);
+            if (bottomChildren == null)
+              bottomChildren = new List<UIElement>();
+            bottomChildren.Add(element);
             continue;
           case LayoutDock.Left:
-            if (uiElementList3 == null)
-              uiElementList3 = new List<UIElement>();
-            uiElementList3.Add(element);
+            if (leftChildren == null)
+              leftChildren = new List<UIElement>();
+            leftChildren.Add(element);
             continue;
           case LayoutDock.Right:
-            if (uiElementList4 == null)
-              uiElementList4 = new List<UIElement>();
-            uiElementList4.Add(element);
+            if (rightChildren == null)
+              rightChildren = new List<UIElement>();
+            rightChildren.Add(element);
             continue;
           case LayoutDock.Fill:
-            if (uiElementList5 == null)
-              uiElementList5 = new List<UIElement>();
-            uiElementList5.Add(element);
+            if (fillChildren == null)
+              fillChildren = new List<UIElement>();
+            fillChildren.Add(element);
             continue;
           default:
-            if (uiElementList6 == null)
-              uiElementList6 = new List<UIElement>();
-            uiElementList6.Add(element);
+            if (absoluteChildren == null)
+              absoluteChildren = new List<UIElement>();
+            absoluteChildren.Add(element);
             continue;
         }
       }
-      if (uiElementList1 != null)
+      if (topChildren != null)
       {
-        foreach (UIElement element in uiElementList1)
+        foreach (UIElement element in topChildren)
         {
-          element.Measure(size1);
+          element.Measure(remainingSize);
           // A child is measured even when no space is left, but once either dimension is exhausted
           // its size no longer counts toward the desired size.
-          if (size1.Height != 0.0 && size1.Width != 0.0)
+          if (remainingSize.Height != 0.0 && remainingSize.Width != 0.0)
           {
             // Top children stack vertically, so each one consumes height from what later children
             // get. Example: 300 high with children of 40 and 60 leaves 200.
-            size1.Height = Math.Max(0.0, size1.Height - element.DesiredSize.Height);
-            size2.Height += element.DesiredSize.Height;
-            size3.Width = Math.Max(size3.Width, element.DesiredSize.Width);
+            remainingSize.Height = Math.Max(0.0, remainingSize.Height - element.DesiredSize.Height);
+            dockedSize.Height += element.DesiredSize.Height;
+            extentSize.Width = Math.Max(extentSize.Width, element.DesiredSize.Width);
           }
         }
       }
       // Bottom children are measured after all top children whatever their order in Children, so
       // they only get the height the top band left.
-      if (uiElementList2 != null)
+      if (bottomChildren != null)
       {
-        foreach (UIElement element in uiElementList2)
+        foreach (UIElement element in bottomChildren)
         {
-          element.Measure(size1);
-          if (size1.Height != 0.0 && size1.Width != 0.0)
+          element.Measure(remainingSize);
+          if (remainingSize.Height != 0.0 && remainingSize.Width != 0.0)
           {
-            size1.Height = Math.Max(0.0, size1.Height - element.DesiredSize.Height);
-            size2.Height += element.DesiredSize.Height;
-            size3.Width = Math.Max(size3.Width, element.DesiredSize.Width);
+            remainingSize.Height = Math.Max(0.0, remainingSize.Height - element.DesiredSize.Height);
+            dockedSize.Height += element.DesiredSize.Height;
+            extentSize.Width = Math.Max(extentSize.Width, element.DesiredSize.Width);
           }
         }
       }
       // Left and right children see the height already reduced by the top and bottom bands and
       // consume width instead of height; their height stands beside those bands, so it adds to them.
-      if (uiElementList3 != null)
+      if (leftChildren != null)
       {
-        foreach (UIElement element in uiElementList3)
+        foreach (UIElement element in leftChildren)
         {
-          element.Measure(size1);
-          if (size1.Height != 0.0 && size1.Width != 0.0)
+          element.Measure(remainingSize);
+          if (remainingSize.Height != 0.0 && remainingSize.Width != 0.0)
           {
-            size1.Width = Math.Max(0.0, size1.Width - element.DesiredSize.Width);
-            size2.Width += element.DesiredSize.Width;
-            size3.Height = Math.Max(size3.Height, size2.Height + element.DesiredSize.Height);
+            remainingSize.Width = Math.Max(0.0, remainingSize.Width - element.DesiredSize.Width);
+            dockedSize.Width += element.DesiredSize.Width;
+            extentSize.Height = Math.Max(extentSize.Height, dockedSize.Height + element.DesiredSize.Height);
           }
         }
       }
-      if (uiElementList4 != null)
+      if (rightChildren != null)
       {
-        foreach (UIElement element in uiElementList4)
+        foreach (UIElement element in rightChildren)
         {
-          element.Measure(size1);
-          if (size1.Height != 0.0 && size1.Width != 0.0)
+          element.Measure(remainingSize);
+          if (remainingSize.Height != 0.0 && remainingSize.Width != 0.0)
           {
-            size1.Width = Math.Max(0.0, size1.Width - element.DesiredSize.Width);
-            size2.Width += element.DesiredSize.Width;
-            size3.Height = Math.Max(size3.Height, size2.Height + element.DesiredSize.Height);
+            remainingSize.Width = Math.Max(0.0, remainingSize.Width - element.DesiredSize.Width);
+            dockedSize.Width += element.DesiredSize.Width;
+            extentSize.Height = Math.Max(extentSize.Height, dockedSize.Height + element.DesiredSize.Height);
           }
         }
       }
-      if (uiElementList5 != null)
+      if (fillChildren != null)
       {
         // Every fill child gets the same leftover rectangle; fill children do not consume space
         // from one another.
-        Size availableSize1 = size1;
-        double num1 = 0.0;
-        double num2 = 0.0;
-        foreach (UIElement element in uiElementList5)
+        Size fillSize = remainingSize;
+        double fillHeight = 0.0;
+        double fillWidth = 0.0;
+        foreach (UIElement element in fillChildren)
         {
-          element.Measure(availableSize1);
+          element.Measure(fillSize);
           // With a bounded height the panel asks for the whole available height. Only when it is
           // unbounded does the tallest fill child's height add to the docked total.
           if (double.IsNaN(availableSize.Height) || double.IsPositiveInfinity(availableSize.Height))
-            num1 = Math.Max(num1, element.DesiredSize.Height);
+            fillHeight = Math.Max(fillHeight, element.DesiredSize.Height);
           else
-            size2.Height = availableSize.Height;
+            dockedSize.Height = availableSize.Height;
           if (double.IsNaN(availableSize.Width) || double.IsPositiveInfinity(availableSize.Width))
-            num2 = Math.Max(num2, element.DesiredSize.Width);
+            fillWidth = Math.Max(fillWidth, element.DesiredSize.Width);
           else
-            size2.Width = availableSize.Width;
+            dockedSize.Width = availableSize.Width;
         }
-        if (num1 != 0.0)
-          size2.Height += num1;
-        if (num2 != 0.0)
-          size2.Width += num2;
+        if (fillHeight != 0.0)
+          dockedSize.Height += fillHeight;
+        if (fillWidth != 0.0)
+          dockedSize.Width += fillWidth;
         // After fill children nothing is left for later docked children. Absolute children below
         // measure against the full availableSize and ignore this.
-        size1.Height = 0.0;
-        size1.Width = 0.0;
+        remainingSize.Height = 0.0;
+        remainingSize.Width = 0.0;
       }
       // Children with Dock None are measured against the full available size and placed at their
       // Left/Top values, so they can overlap docked children.
-      if (uiElementList6 != null)
+      if (absoluteChildren != null)
       {
-        foreach (UIElement element in uiElementList6)
+        foreach (UIElement element in absoluteChildren)
         {
           element.Measure(availableSize);
-          size3.Height = Math.Max(size3.Height, (double) LayoutPanel.GetTop(element) + element.DesiredSize.Height);
-          size3.Width = Math.Max(size3.Width, (double) LayoutPanel.GetLeft(element) + element.DesiredSize.Width);
+          extentSize.Height = Math.Max(extentSize.Height, LayoutPanel.GetTop(element) + element.DesiredSize.Height);
+          extentSize.Width = Math.Max(extentSize.Width, LayoutPanel.GetLeft(element) + element.DesiredSize.Width);
         }
       }
       // The docked total and the absolutely positioned extent are each taken on their own, and the
       // larger of the two wins in each dimension.
-      return new Size(Math.Max(size2.Width, size3.Width), Math.Max(size2.Height, size3.Height));
+      return new Size(Math.Max(dockedSize.Width, extentSize.Width), Math.Max(dockedSize.Height, extentSize.Height));
     }
     
     /// <summary>
@@ -207,109 +207,109 @@ namespace Zalvito.WinControls
     {
       double x = 0.0;
       double y = 0.0;
-      double a = 0.0;
-      double b = 0.0;
+      double bottom = 0.0;
+      double right = 0.0;
       double width = finalSize.Width;
       double height = finalSize.Height;
-      List<UIElement> uiElementList1 = (List<UIElement>) null;
-      List<UIElement> uiElementList2 = (List<UIElement>) null;
-      List<UIElement> uiElementList3 = (List<UIElement>) null;
-      List<UIElement> uiElementList4 = (List<UIElement>) null;
-      List<UIElement> uiElementList5 = (List<UIElement>) null;
-      List<UIElement> uiElementList6 = (List<UIElement>) null;
+      List<UIElement> topChildren = null;
+      List<UIElement> bottomChildren = null;
+      List<UIElement> leftChildren = null;
+      List<UIElement> rightChildren = null;
+      List<UIElement> fillChildren = null;
+      List<UIElement> absoluteChildren = null;
       foreach (UIElement element in this.Children)
       {
         switch (LayoutPanel.GetDock(element))
         {
           case LayoutDock.Top:
-            if (uiElementList1 == null)
-              uiElementList1 = new List<UIElement>();
-            uiElementList1.Add(element);
+            if (topChildren == null)
+              topChildren = new List<UIElement>();
+            topChildren.Add(element);
             continue;
           case LayoutDock.Bottom:
-            if (uiElementList2 == null)
-              uiElementList2 = new List<UIElement>();
-            uiElementList2.Add(element);
+            if (bottomChildren == null)
+              bottomChildren = new List<UIElement>();
+            bottomChildren.Add(element);
             continue;
           case LayoutDock.Left:
-            if (uiElementList3 == null)
-              uiElementList3 = new List<UIElement>();
-            uiElementList3.Add(element);
+            if (leftChildren == null)
+              leftChildren = new List<UIElement>();
+            leftChildren.Add(element);
             continue;
           case LayoutDock.Right:
-            if (uiElementList4 == null)
-              uiElementList4 = new List<UIElement>();
-            uiElementList4.Add(element);
+            if (rightChildren == null)
+              rightChildren = new List<UIElement>();
+            rightChildren.Add(element);
             continue;
           case LayoutDock.Fill:
-            if (uiElementList5 == null)
-              uiElementList5 = new List<UIElement>();
-            uiElementList5.Add(element);
+            if (fillChildren == null)
+              fillChildren = new List<UIElement>();
+            fillChildren.Add(element);
             continue;
           default:
-            if (uiElementList6 == null)
-              uiElementList6 = new List<UIElement>();
-            uiElementList6.Add(element);
+            if (absoluteChildren == null)
+              absoluteChildren = new List<UIElement>();
+            absoluteChildren.Add(element);
             continue;
         }
       }
-      if (uiElementList1 != null)
+      if (topChildren != null)
       {
-        foreach (UIElement element in uiElementList1)
+        foreach (UIElement element in topChildren)
         {
           // A docked child gets at most its desired height and never more than what is left, so it
           // is clipped rather than pushing past the panel.
-          double height1 = Math.Min(height, element.DesiredSize.Height);
-          element.Arrange(new Rect(x, y, width, height1));
-          y += height1;
+          double childHeight = Math.Min(height, element.DesiredSize.Height);
+          element.Arrange(new Rect(x, y, width, childHeight));
+          y += childHeight;
           // The remaining height is recomputed from finalSize minus both bands, so top and bottom
           // stay consistent with each other.
-          height = Math.Max(0.0, finalSize.Height - y - a);
+          height = Math.Max(0.0, finalSize.Height - y - bottom);
         }
       }
-      if (uiElementList2 != null)
+      if (bottomChildren != null)
       {
-        foreach (UIElement element in uiElementList2)
+        foreach (UIElement element in bottomChildren)
         {
-          double height1 = Math.Min(height, element.DesiredSize.Height);
-          a += height1;
+          double childHeight = Math.Min(height, element.DesiredSize.Height);
+          bottom += childHeight;
           // Bottom children stack upward from the lower edge: the first one listed sits lowest.
-          element.Arrange(new Rect(x, finalSize.Height - a, width, height1));
-          height = Math.Max(0.0, finalSize.Height - y - a);
+          element.Arrange(new Rect(x, finalSize.Height - bottom, width, childHeight));
+          height = Math.Max(0.0, finalSize.Height - y - bottom);
         }
       }
-      if (uiElementList3 != null)
+      if (leftChildren != null)
       {
-        foreach (UIElement element in uiElementList3)
+        foreach (UIElement element in leftChildren)
         {
-          double width1 = Math.Min(width, element.DesiredSize.Width);
-          element.Arrange(new Rect(x, y, width1, height));
-          x += width1;
-          width = Math.Max(0.0, finalSize.Width - x - b);
+          double childWidth = Math.Min(width, element.DesiredSize.Width);
+          element.Arrange(new Rect(x, y, childWidth, height));
+          x += childWidth;
+          width = Math.Max(0.0, finalSize.Width - x - right);
         }
       }
-      if (uiElementList4 != null)
+      if (rightChildren != null)
       {
-        foreach (UIElement element in uiElementList4)
+        foreach (UIElement element in rightChildren)
         {
-          double width1 = Math.Min(width, element.DesiredSize.Width);
-          b += width1;
+          double childWidth = Math.Min(width, element.DesiredSize.Width);
+          right += childWidth;
           // Right children stack leftward from the right edge, mirroring bottom children.
-          element.Arrange(new Rect(finalSize.Width - b, y, width1, height));
-          width = Math.Max(0.0, finalSize.Width - x - b);
+          element.Arrange(new Rect(finalSize.Width - right, y, childWidth, height));
+          width = Math.Max(0.0, finalSize.Width - x - right);
         }
       }
-      if (uiElementList5 != null)
+      if (fillChildren != null)
       {
-        foreach (UIElement element in uiElementList5)
+        foreach (UIElement element in fillChildren)
           element.Arrange(new Rect(x, y, width, height));
         height = 0.0;
         width = 0.0;
       }
-      if (uiElementList6 != null)
+      if (absoluteChildren != null)
       {
         // Absolute children keep their desired size and are not clipped to the panel's bounds.
-        foreach (UIElement element in uiElementList6)
+        foreach (UIElement element in absoluteChildren)
           element.Arrange(new Rect((double) element.GetValue(LayoutPanel.LeftProperty), (double) element.GetValue(LayoutPanel.TopProperty), element.DesiredSize.Width, element.DesiredSize.Height));
       }
       return finalSize;
@@ -335,7 +335,7 @@ namespace Zalvito.WinControls
     private static void OnDockChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       UIElement uiElement = (UIElement) d;    
-      uiElement = VisualTreeHelper.GetParent((DependencyObject) uiElement) as UIElement;
+      uiElement = VisualTreeHelper.GetParent(uiElement) as UIElement;
       if (uiElement == null)
         return;
       uiElement.InvalidateMeasure();

@@ -354,19 +354,19 @@ namespace Zalvito.WinControls
         /// Integer mask: optional '#' (optional digits) followed by '0' (required digits); a '#'
         /// after a '0' is rejected. E.g. "##00" gives max 4, min 2.
         /// </summary>
-        private void ParseIntegerMask(string d)
+        private void ParseIntegerMask(string mask)
         {
-            int num = 0;
-            int num2 = 0;
-            foreach (char c in d)
+            int optionalDigits = 0;
+            int requiredDigits = 0;
+            foreach (char c in mask)
             {
                 if (c == '#')
                 {
-                    if (num2 != 0)
+                    if (requiredDigits != 0)
                     {
                         throw new Exception("Invalid input mask");
                     }
-                    num++;
+                    optionalDigits++;
                 }
                 else
                 {
@@ -374,30 +374,30 @@ namespace Zalvito.WinControls
                     {
                         throw new Exception("Invalid input mask");
                     }
-                    num2++;
+                    requiredDigits++;
                 }
             }
-            maxIntegerDigits = num + num2;
-            minIntegerDigits = num2;
+            maxIntegerDigits = optionalDigits + requiredDigits;
+            minIntegerDigits = requiredDigits;
         }
 
         /// <summary>
         /// Decimal mask: '0' (required digits) followed by '#' (optional digits); a '0' after a '#'
         /// is rejected. E.g. "00##" gives max 4, min 2.
         /// </summary>
-        private void ParseDecimalMask(string d)
+        private void ParseDecimalMask(string mask)
         {
-            int num = 0;
-            int num2 = 0;
-            foreach (char c in d)
+            int optionalDigits = 0;
+            int requiredDigits = 0;
+            foreach (char c in mask)
             {
                 if (c == '0')
                 {
-                    if (num != 0)
+                    if (optionalDigits != 0)
                     {
                         throw new Exception("Invalid input mask");
                     }
-                    num2++;
+                    requiredDigits++;
                 }
                 else
                 {
@@ -405,11 +405,11 @@ namespace Zalvito.WinControls
                     {
                         throw new Exception("Invalid input mask");
                     }
-                    num++;
+                    optionalDigits++;
                 }
             }
-            maxDecimalDigits = num + num2;
-            minDecimalDigits = num2;
+            maxDecimalDigits = optionalDigits + requiredDigits;
+            minDecimalDigits = requiredDigits;
         }
 
         /// <summary>
@@ -436,19 +436,19 @@ namespace Zalvito.WinControls
                 }
                 else if (Mask.Contains('.'))
                 {
-                    int num = Mask.IndexOf('.');
-                    if (num == Mask.Length - 1)
+                    int pointIndex = Mask.IndexOf('.');
+                    if (pointIndex == Mask.Length - 1)
                     {
                         ParseIntegerMask(Mask.Substring(0, Mask.Length - 1));
                     }
-                    else if (num == 0)
+                    else if (pointIndex == 0)
                     {
                         ParseDecimalMask(Mask.Substring(1, Mask.Length - 1));
                     }
                     else
                     {
-                        ParseIntegerMask(Mask.Substring(0, num));
-                        ParseDecimalMask(Mask.Substring(num + 1, Mask.Length - num - 1));
+                        ParseIntegerMask(Mask.Substring(0, pointIndex));
+                        ParseDecimalMask(Mask.Substring(pointIndex + 1, Mask.Length - pointIndex - 1));
                     }
                 }
             }

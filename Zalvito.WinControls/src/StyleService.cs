@@ -31,7 +31,7 @@ namespace Zalvito.WinControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object GetButtonUI(DependencyObject obj)
         {
-            return (object)obj.GetValue(ButtonUIProperty);
+            return obj.GetValue(ButtonUIProperty);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -43,7 +43,7 @@ namespace Zalvito.WinControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object GetButtonCheckedUI(DependencyObject obj)
         {
-            return (object)obj.GetValue(ButtonCheckedUIProperty);
+            return obj.GetValue(ButtonCheckedUIProperty);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

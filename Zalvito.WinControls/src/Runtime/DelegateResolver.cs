@@ -19,8 +19,7 @@ namespace Zalvito.WinControls.Runtime
 			Type type = ManifestModule.ResolveType(0x2000000 + typemdt);
 			FieldInfo[] fields = type.GetFields();
 			MethodInfo method;
-			FieldInfo[] array = fields;
-			foreach (FieldInfo fieldInfo in array)
+			foreach (FieldInfo fieldInfo in fields)
 			{
 				// Each field's token is offset by the MethodDef prefix 0x6000000 to find a method.
 				// Each field then holds a delegate of the resolved type.

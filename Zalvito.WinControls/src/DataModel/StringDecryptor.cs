@@ -1,5 +1,5 @@
-// Stand-in: the code hides its own strings behind this class, whose decoder is not part of the
-// first commit. Nothing is decoded here: each id gives the placeholder "s" + id, the same at
+// Stand-in: the code hides its own strings behind this class, whose decoder is not part of this
+// code. Nothing is decoded here: each id gives the placeholder "s" + id, the same at
 // every call.
 namespace Zalvito.WinControls.DataModel
 {

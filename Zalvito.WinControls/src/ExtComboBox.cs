@@ -53,7 +53,7 @@ namespace Zalvito.WinControls
         public static readonly DependencyProperty FilterBoxToolTipProperty;
         public Object FilterBoxToolTip
         {
-            get { return (Object)GetValue(FilterBoxToolTipProperty); }
+            get { return GetValue(FilterBoxToolTipProperty); }
             set { SetValue(FilterBoxToolTipProperty, value); }
         }
         #endregion
