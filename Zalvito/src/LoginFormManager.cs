@@ -1,9 +1,7 @@
-using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Text;
 
 namespace Zalvito
 {
