@@ -1,8 +1,6 @@
 namespace Zalvito.WinControls
 {
     using System;
-    using System.Windows;
-    using System.Windows.Controls;
     using System.Diagnostics;
 
     /// <summary>

@@ -1,9 +1,6 @@
 using System;
-using System.Media;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 
 namespace Zalvito.WinControls
 {

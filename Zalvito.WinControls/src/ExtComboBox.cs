@@ -1,9 +1,8 @@
 namespace Zalvito.WinControls
-{   
+{
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.ComponentModel;
 

@@ -1,8 +1,5 @@
 using System.Windows;
-using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
-using Zalvito.WinControls;
-using System.Runtime.CompilerServices;
 
 namespace Zalvito.WinControls
 {

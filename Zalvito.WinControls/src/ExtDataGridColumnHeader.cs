@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using System.Windows.Controls;
-using System.Runtime.CompilerServices;
 
 namespace Zalvito.WinControls
 {

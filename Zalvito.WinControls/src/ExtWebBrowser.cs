@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Security.Permissions;
 using System.Windows.Forms;
 
 namespace Zalvito.WinControls

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 
 namespace Zalvito.WinControls

@@ -1,5 +1,3 @@
-using System;
-
 namespace Zalvito.WinControls.DataModel
 {
     /// <summary>

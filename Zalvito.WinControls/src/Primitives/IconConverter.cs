@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
