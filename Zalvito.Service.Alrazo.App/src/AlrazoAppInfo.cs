@@ -1,7 +1,6 @@
 using Zalvito.Service.Models;
 using System;
 using System.Collections.Generic;
-using System.Windows;
 using System.Xml.Linq;
 
 namespace Zalvito.Service.Alrazo.App
