@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Shapes;
-using System.Xml.Linq;
-using System.IO;
-using System.Windows.Media.Animation;
-using Zalvito;
 using Zalvito.WinControls;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.Service.Alrazo.App.ModelViews;

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Newtonsoft.Json.Linq;
-using Zalvito;
-using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Alrazo.App
 {

@@ -1,4 +1,3 @@
-using Zalvito;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.WinAPI;
 using Zalvito.WinControls;
@@ -7,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Media;
 
 namespace Zalvito.Service.Alrazo.App
 {

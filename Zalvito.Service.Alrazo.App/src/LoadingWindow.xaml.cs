@@ -1,12 +1,8 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Runtime.InteropServices;
-using System.Runtime.Remoting.Channels;
 using System.Windows;
-using Zalvito;
 using Zalvito.WinAPI;
 using Zalvito.WinControls;
 using Newtonsoft.Json.Linq;

@@ -8,7 +8,6 @@ namespace Zalvito.Service.Alrazo.App
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
-    using Zalvito.Service.Models;
     using Zalvito.WinAPI;
     using Zalvito.WinControls;
     using Zalvito.WinControls.DataModel;

@@ -4,24 +4,16 @@ using System.Net;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Windows.Controls;
-using System.Windows.Interop;
 using System.Windows.Threading;
-using System.Windows.Controls.Primitives;
 using System.Collections.Generic;
 
 using Aliyun.OSS;
-using Zalvito;
 using Zalvito.Media;
 using Zalvito.WinAPI;
 using Zalvito.WinControls;
-using Zalvito.Service.Net;
-using Zalvito.Service.Models;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.Service.Alrazo.App.ModelViews;
-
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.ObjectModel;
 
@@ -697,18 +689,18 @@ namespace Zalvito.Service.Alrazo.App
             var panel = Panel_MediaFavorite;
             panel.Children.Clear();
             List<HotKeyMediaInfo> favorite = new List<HotKeyMediaInfo>();
-            var config2 = config;
-            if (config2 == null)
+            var favoriteConfig = config;
+            if (favoriteConfig == null)
             {
                 string value = FileSystem.ReadStringWithSafe(ClientApp.Current.AppSession.UserSettingDirectoryPath + @"\MediaFavorite.cfg");
                 if (value != null)
                 {
-                    config2 = JArray.Parse(value);
+                    favoriteConfig = JArray.Parse(value);
                 }
             }
-            if (config2 != null && config2.Count > 0)
+            if (favoriteConfig != null && favoriteConfig.Count > 0)
             {
-                foreach (JToken item in config2)
+                foreach (JToken item in favoriteConfig)
                 {
                     var soundInfo = HotKeyMediaInfo.ParseJson(item);
                     if (soundInfo != null)

@@ -1,18 +1,7 @@
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
-using System.Windows.Threading;
-using System.Security.Cryptography;
 using Zalvito.Service.Net;
 using Newtonsoft.Json.Linq;
-using Microsoft.Win32;
-using Zalvito.WinAPI;
-using System.Windows.Interop;
-using Zalvito.Media;
-using Aliyun.OSS;
-using System.Web;
-using Zalvito;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.Service.Alrazo.App.ModelViews;
 

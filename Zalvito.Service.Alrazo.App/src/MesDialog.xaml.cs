@@ -1,11 +1,8 @@
 using System;
 using System.Reflection;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using Zalvito;
 using Zalvito.WinControls;
-using Zalvito.WinAPI;
 
 namespace Zalvito.Service.Alrazo.App
 {

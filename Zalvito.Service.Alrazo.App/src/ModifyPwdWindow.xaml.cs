@@ -1,17 +1,6 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Markup;
-using System.Windows.Threading;
-using System.Security.Cryptography;
 using Zalvito.Service.Net;
 using Newtonsoft.Json.Linq;
-using Microsoft.Win32;
-
-using System.Windows.Interop;
-using Zalvito.Media;
-using Aliyun.OSS;
-using System.Web;
-using Zalvito;
 
 
 namespace Zalvito.Service.Alrazo.App

@@ -1,7 +1,4 @@
 using System;
-using Newtonsoft.Json.Linq;
-using Zalvito;
-using Zalvito.Service.Net;
 namespace Zalvito.Service.Alrazo.App
 {
 	#region --类 OSS_STSToken--

@@ -1,14 +1,10 @@
 using Zalvito.WinControls;
 using Newtonsoft.Json.Linq;
 using System;
-using System.ComponentModel.Design;
-using System.Text.RegularExpressions;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Zalvito;
 using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Alrazo.App

@@ -1,12 +1,8 @@
 using Zalvito.Service.Net;
 using Zalvito.WinControls;
-using Zalvito;
-using Zalvito.Media;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;

@@ -4,10 +4,8 @@ using Zalvito.Service.Net;
 using Zalvito.WinControls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
 

@@ -2,9 +2,7 @@ using Zalvito.Service.Alrazo.App.ModelViews;
 using Zalvito.Service.Alrazo.App.Models;
 using Zalvito.Service.Net;
 using Zalvito.WinControls;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using System;
 using System.Windows;
 using System.Windows.Controls;
 

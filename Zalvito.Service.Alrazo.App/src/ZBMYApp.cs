@@ -4,8 +4,6 @@ using System.Windows;
 using System.Xml.Linq;
 
 using Newtonsoft.Json.Linq;
-
-using Zalvito;
 using Zalvito.Service.Net;
 
 namespace Zalvito.Service.Alrazo.App

@@ -1,10 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-
-using Zalvito;
 using Zalvito.Service.Alrazo.App.Models;
 
 namespace Zalvito.Service.Alrazo.App.ModelViews

@@ -1,13 +1,9 @@
 using System;
-using System.Collections.Concurrent;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media;
 using Zalvito.Service.Alrazo.App.Models;
-using System.Windows.Threading;
 
 namespace Zalvito.Service.Alrazo.App.ModelViews
 {

@@ -1,7 +1,5 @@
 using System;
 using Newtonsoft.Json.Linq;
-
-using Zalvito;
 using Zalvito.WinAPI;
 
 namespace Zalvito.Service.Alrazo.App.Models

@@ -1,8 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
 
-using Zalvito;
-
 namespace Zalvito.Service.Alrazo.App.Models
 {
     /// <summary>

@@ -1,7 +1,5 @@
 using Newtonsoft.Json.Linq;
 
-using Zalvito;
-
 namespace Zalvito.Service.Alrazo.App.Models
 {
     /// <summary>
