@@ -125,10 +125,7 @@ namespace Zalvito.WinControls
       if (extStackPanel.NeedScrollViewerChanged == null)
         return;
       // The handler receives the new value as the only element of the event's parameter array.
-      extStackPanel.NeedScrollViewerChanged(extStackPanel, new ParamEventArgs(new object[1]
-      {
-        e.NewValue
-      }));
+      extStackPanel.NeedScrollViewerChanged(extStackPanel, new ParamEventArgs(e.NewValue));
     }
 
     private static void OnExtendWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -138,10 +135,7 @@ namespace Zalvito.WinControls
         return;
       // The handler receives the new ExtendWidth as the only element of the event's parameter
       // array, and only when the value actually changed.
-      extStackPanel.ExtendWidthChanged(extStackPanel, new ParamEventArgs(new object[1]
-      {
-        e.NewValue
-      }));
+      extStackPanel.ExtendWidthChanged(extStackPanel, new ParamEventArgs(e.NewValue));
     }
   }
 }

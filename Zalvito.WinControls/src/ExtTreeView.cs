@@ -127,7 +127,7 @@ namespace Zalvito.WinControls
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnItemLoaded(object d, RoutedEventArgs e)
     {
-      this.Dispatcher.BeginInvoke(new Action(this.UpdatePosition), new object[0]);
+      this.Dispatcher.BeginInvoke(new Action(this.UpdatePosition));
     }
     /// <summary>
     /// Resets to defaults so a detached item does not keep a stale position.
