@@ -84,7 +84,7 @@ namespace Zalvito.Service.Alrazo.App
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         RequestKnockService();
-                    }), new object[0]);
+                    }));
                 }, null);
             }
             else
@@ -94,7 +94,7 @@ namespace Zalvito.Service.Alrazo.App
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         ReStart(_loginForm);
-                    }), new object[0]);
+                    }));
                 }, null);
             }
         }
@@ -370,7 +370,7 @@ namespace Zalvito.Service.Alrazo.App
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         Application.Current.Shutdown();
-                    }), new object[0]);
+                    }));
                 }
                 catch (Exception ee)
                 {
